@@ -15,6 +15,7 @@ public class CloudAnim : MonoBehaviour
         else
         {
                     this.gameObject.SetActive(true);
+                    StartCoroutine(Animator());
         }
     }
 

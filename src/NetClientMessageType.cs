@@ -1,0 +1,5 @@
+public enum NetClientMessageType
+{
+    Unreliable,
+    Reliable,
+}

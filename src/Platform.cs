@@ -1,0 +1,10 @@
+/// <summary>
+/// Sent to the server as an int in ClientProperties.
+/// </summary>
+public enum Platform
+{
+    Unknown,
+    Android,
+    iOS,
+    WindowsPhone,
+}

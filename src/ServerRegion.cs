@@ -1,0 +1,7 @@
+/// <summary>
+/// Regions as named in the master server's list.
+/// </summary>
+public enum ServerRegion
+{
+    Europe,
+}

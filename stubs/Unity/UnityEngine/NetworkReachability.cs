@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.NetworkReachability: how the phone reaches the internet.
+namespace UnityEngine
+{
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork,
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Unity's UnityEngine.Resources: there are no loaded assets to free.
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation { isDone = true };
+        }
+    }
+}

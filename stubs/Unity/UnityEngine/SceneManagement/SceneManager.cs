@@ -1,0 +1,34 @@
+// Stand-in for Unity's UnityEngine.SceneManagement.SceneManager: the build's scenes as builders, and the scene switch.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        internal static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+
+        public static void AddScene(int buildIndex, Action build)
+        {
+            scenes[buildIndex] = build;
+        }
+
+        internal static void Load(int index)
+        {
+            foreach (GameObject g in PlayerLoop.objects.ToArray())
+                if (!g.keep && g.m_Transform.m_Parent is null) Object.DestroyNow(g);
+            PlayerLoop.deferDepth++;
+            try
+            {
+                scenes[index]();
+            }
+            finally
+            {
+                PlayerLoop.deferDepth--;
+            }
+            foreach (GameObject g in PlayerLoop.objects.ToArray())
+                if (g.m_Active && g.m_Transform.m_Parent is null) g.WakeTree();
+            PlayerLoop.Broadcast("OnLevelWasLoaded", index);
+        }
+    }
+}

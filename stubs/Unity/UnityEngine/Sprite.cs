@@ -1,0 +1,19 @@
+// Stand-in for Unity's UnityEngine.Sprite: a rectangle of a texture with a pixels-per-unit scale.
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+
+        private Sprite()
+        {
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
+        }
+    }
+}

@@ -1,0 +1,119 @@
+// Stand-in for Unity's UnityEngine.Transform: local position, rotation and scale composed through the parents.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        [SerializeField] internal Vector3 m_LocalPosition;
+        [SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
+        [SerializeField] internal Vector3 m_LocalScale = Vector3.one;
+        internal Transform m_Parent;
+        internal List<Transform> children = new List<Transform>();
+
+        internal Transform()
+        {
+        }
+
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+
+        public Vector3 position
+        {
+            get { return m_Parent is null ? m_LocalPosition : m_Parent.ToWorld(m_LocalPosition); }
+            set { m_LocalPosition = m_Parent is null ? value : m_Parent.ToLocal(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return m_LocalRotation.eulerAngles; }
+            set { m_LocalRotation = Quaternion.Euler(value.x, value.y, value.z); }
+        }
+
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (t.m_Parent is not null) t = t.m_Parent;
+                return t;
+            }
+        }
+
+        public int childCount { get { return children.Count; } }
+
+        public Transform GetChild(int index) { return children[index]; }
+
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                t = t.children.Find(c => c.name == part);
+                if (t is null) return null;
+            }
+            return t;
+        }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            bool was = gameObject.activeInHierarchy;
+            m_Parent?.children.Remove(this);
+            m_Parent = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                m_LocalScale = p is null ? scale : Div(scale, p.lossyScale);
+            }
+            gameObject.Changed(was);
+        }
+
+        Vector3 ToWorld(Vector3 p)
+        {
+            for (Transform t = this; t is not null; t = t.m_Parent)
+                p = t.m_LocalPosition + t.m_LocalRotation * Vector3.Scale(t.m_LocalScale, p);
+            return p;
+        }
+
+        Vector3 ToLocal(Vector3 p)
+        {
+            if (m_Parent is not null) p = m_Parent.ToLocal(p);
+            return Div(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
+        }
+
+        static Vector3 Div(Vector3 a, Vector3 b)
+        {
+            return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+        }
+    }
+}

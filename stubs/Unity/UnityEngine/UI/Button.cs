@@ -1,0 +1,29 @@
+// Stand-in for Unity's UnityEngine.UI.Button: onClick fires on a pointer click and on submit while active and enabled.
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Button : MonoBehaviour, IPointerClickHandler, ISubmitHandler
+    {
+        public UnityEvent onClick = new UnityEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            Press();
+        }
+
+        private void Press()
+        {
+            if (enabled && gameObject.activeInHierarchy)
+            {
+                onClick.Invoke();
+            }
+        }
+    }
+}
