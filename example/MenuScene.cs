@@ -1,4 +1,6 @@
 // Scene 0, the menu, as the editor's scene file holds it.
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -117,7 +119,8 @@ namespace Example
                 hint.AddComponent<CanvasRenderer>();
             hint.AddComponent<CanvasGroupAlphaFromRenderer>();
             Make.Text("HintText", hint.transform, 0, 0, "Type a name and tap Play!");
-            cloud.StartCoroutine("Animator");
+            // What the hint's clip event does (Unity's StartCoroutine("Animator")).
+            cloud.StartCoroutine((IEnumerator)typeof(CloudAnim).GetMethod("Animator", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cloud, null));
 
             menuManager.initialScreen = main;
             menuManager.waitTransistionTime = 0.1f;

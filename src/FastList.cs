@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 /// <summary>
 /// An array-backed list without bounds checks against Count or version tracking.
@@ -30,7 +31,10 @@ public class FastList<T>
         {
             Array.Resize(ref items, items.Length * 2);
         }
-        items[count++] = item;
+        // Count grows only after the item is stored, so a reader on another thread (pongs are
+        // handled on the receive thread) never sees an empty slot below Count.
+        items[count] = item;
+        Volatile.Write(ref count, count + 1);
     }
 
     public void RemoveAt(int index)

@@ -23,6 +23,7 @@ internal class StandInGame : IDisposable
     private readonly NetClient net = new NetClient();
     private readonly Dictionary<IPEndPoint, StandInClient> clients = new Dictionary<IPEndPoint, StandInClient>();
     private readonly List<StandInEntity> entities = new List<StandInEntity>();
+    private readonly HashSet<IPEndPoint> departed = new HashSet<IPEndPoint>();
     private readonly List<int> eats = new List<int>();
     private readonly Random random = new Random();
     private readonly int port;
@@ -321,6 +322,10 @@ internal class StandInGame : IDisposable
         int id = reader.ReadInt32();
         int sequence = reader.ReadInt32();
         byte flags = reader.ReadByte();
+        if (client == null && departed.Contains(source))
+        {
+            return;
+        }
         if (client == null)
         {
             // A client still playing after this server restarted is taken back with its id.
@@ -350,6 +355,7 @@ internal class StandInGame : IDisposable
     private void Remove(StandInClient client, string why)
     {
         clients.Remove(client.Endpoint);
+        departed.Add(client.Endpoint);
         entities.Remove(client.Cell);
         Log("client {0} '{1}' {2} ({3}/{4} players)", client.Id, client.Nick, why, clients.Count, slots);
     }

@@ -55,6 +55,7 @@ namespace UnityEngine
             {
                 quitSent = true;
                 Broadcast("OnApplicationQuit", null);
+                PlayerPrefs.Save();
             }
             objects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);

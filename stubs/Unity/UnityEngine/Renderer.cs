@@ -9,7 +9,6 @@ namespace UnityEngine
         public Material material;
         public int sortingLayerID;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
 
