@@ -17,7 +17,7 @@ internal class StandInClient
     public float AimX;
     public float AimY;
     public int LastUpdate;
-    public byte LastFlags;
+    public int[] FlagRuns = new int[2];
     public Stopwatch Silence = Stopwatch.StartNew();
 
     public int Team

@@ -241,6 +241,9 @@ internal class StandInGame : IDisposable
             case GameMessageType.Ping:
                 Send(source, Message(GameMessageType.Pong, reader.ReadInt32()));
                 break;
+            case GameMessageType.Pong:
+                Log("client {0} answered ping {1}", client == null ? -1 : client.Id, reader.ReadInt32());
+                break;
             case GameMessageType.ClientHello:
                 Hello(reader.ReadInt32(), source, client);
                 break;
@@ -344,11 +347,17 @@ internal class StandInGame : IDisposable
         client.HasAim = (flags & 4) != 0;
         client.AimX = reader.ReadSingle();
         client.AimY = reader.ReadSingle();
-        int pressed = flags & ~client.LastFlags;
-        client.LastFlags = flags;
-        if ((pressed & 3) != 0)
+        for (int bit = 0; bit < 2; bit++)
         {
-            Log("client {0} '{1}' {2} (not rebuilt here)", client.Id, client.Nick, (pressed & 1) != 0 ? "splits" : "ejects mass");
+            if ((flags & (1 << bit)) != 0)
+            {
+                client.FlagRuns[bit]++;
+            }
+            else if (client.FlagRuns[bit] > 0)
+            {
+                Log("client {0} '{1}' {2}: flag on {3} updates (not rebuilt here)", client.Id, client.Nick, bit == 0 ? "splits" : "ejects mass", client.FlagRuns[bit]);
+                client.FlagRuns[bit] = 0;
+            }
         }
     }
 

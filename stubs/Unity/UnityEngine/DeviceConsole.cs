@@ -23,7 +23,7 @@ namespace UnityEngine
         private static volatile bool inputEnded;
         private static bool attached;
         private static double waitUntil;
-        private static GameObject tapped;
+        private static GameObject tapped, tapNext;
         private static PointerEventData tapData;
         private static Vector2 panelPosition;
 
@@ -60,8 +60,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Start of a frame: last frame's keys and touches end, a tap from last frame is let go, the next
-        /// queued command runs (unless a wait holds the queue), and keys and touches given since become
-        /// this frame's. At the end of the input, with nothing left to do, the application quits.
+        /// queued command runs (unless a wait holds the queue), and keys, touches and a tap given since
+        /// become this frame's. At the end of the input, with nothing left to do, the application quits.
         /// </summary>
         internal static void BeginFrame()
         {
@@ -81,6 +81,11 @@ namespace UnityEngine
                     Application.Quit();
                 }
             }
+            if (tapNext != null)
+            {
+                Tap(tapNext);
+                tapNext = null;
+            }
             Input.keysDown.UnionWith(nextKeys);
             nextKeys.Clear();
             Input.touches.AddRange(nextTouches);
@@ -94,7 +99,7 @@ namespace UnityEngine
             attached = false;
             inputEnded = false;
             waitUntil = 0;
-            tapped = null;
+            tapped = tapNext = null;
             tapData = null;
             panelPosition = new Vector2(0f, 0f);
             nextKeys.Clear();
@@ -135,7 +140,7 @@ namespace UnityEngine
             {
                 case "tap":
                     FinishTap();
-                    Tap(Find(rest));
+                    tapNext = Find(rest);
                     break;
                 case "type":
                     InputField field = Get<InputField>(Find(args.Length > 0 ? args[0] : string.Empty));
