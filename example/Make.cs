@@ -7,9 +7,11 @@ namespace Example
 {
     public static class Make
     {
-        public static Sprite Sprite(int w, int h, float ppu = 100f)
+        public static Sprite Sprite(int w, int h, float ppu = 100f, string name = "")
         {
-            return UnityEngine.Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), ppu);
+            var sprite = UnityEngine.Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), ppu);
+            sprite.name = name;
+            return sprite;
         }
 
         // (x, y) are pixels from the parent's centre; without a parent, screen pixels.

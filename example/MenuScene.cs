@@ -59,8 +59,8 @@ namespace Example
             connecting.Refused = "The server refused the connection.";
             connecting.Unknown = "Unknown error.";
             connecting.InternetError = "No server found: check your internet connection.";
-            connecting.ErrorImage = Make.Sprite(120, 120);
-            connecting.LoadImaage = Make.Sprite(120, 120);
+            connecting.ErrorImage = Make.Sprite(120, 120, 100, "Error");
+            connecting.LoadImaage = Make.Sprite(120, 120, 100, "Loading");
             connecting.multiplayerManagerPrefab = Prefabs.MatchManager;
 
             var rateUsMenu = Make.Submenu("RateUsMenu", "Enjoying the game? Rate us!");
@@ -90,8 +90,8 @@ namespace Example
             Make.Button("Settings", m, 200, 0, 160, 120, () => menuManager.GoToMenu(settingsMenu), true);
             var sound = Make.Button("SoundButton", m, -280, -560, 100, 100, null, true);
             var soundButton = sound.gameObject.AddComponent<SoundButton>();
-            soundButton.On = Make.Sprite(64, 64);
-            soundButton.Mute = Make.Sprite(64, 64);
+            soundButton.On = Make.Sprite(64, 64, 100, "SoundOn");
+            soundButton.Mute = Make.Sprite(64, 64, 100, "SoundMute");
             Make.Image("Img", sound.transform, 0, 0, 64, 64);
             sound.onClick.AddListener(soundButton.ChangeSound);
             var slider = Make.Image("GameModeSlider", m, 0, -180, 300, 60).gameObject;
@@ -144,7 +144,9 @@ namespace Example
             var title = new GameObject("Title");
             title.transform.position = new Vector3(0, 3.3f, 0);
             title.AddComponent<TextMesh>().text = "CELLS";
-            title.AddComponent<TextOutline2>().pixelSize = 0.03f;
+            var outline2 = title.AddComponent<TextOutline2>();
+            outline2.pixelSize = 0.03f;
+            outline2.directions = 8;
 
             var pulse = new GameObject("PulseSprite");
             pulse.transform.position = new Vector3(0, 1.3f, 1);

@@ -112,6 +112,19 @@ public sealed class Game : IDisposable
             && MultiplayerManagerEnhanced.instance.ourPlayerEntities.Count > 0, 20);
     }
 
+    /// <summary>
+    /// The arena scene with a match manager whose server never answers, for feeding it updates.
+    /// </summary>
+    public MultiplayerManagerEnhanced Arena()
+    {
+        MultiplayerManagerEnhanced match = UnityEngine.Object.Instantiate(Example.Prefabs.MatchManager);
+        match.serverIP = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9);
+        PlayerLoop.Frame();
+        Application.LoadLevel(1);
+        PlayerLoop.RunFor(0.1f);
+        return match;
+    }
+
     public static T Private<T>(object target, string field)
     {
         return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);

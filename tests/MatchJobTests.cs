@@ -116,6 +116,9 @@ public class MatchJobTests
         g.Until(() => Count(g, "splits: flag on 8") == 2 && Count(g, "ejects mass: flag on 8") == 2, 3);
         g.Do("touch 300 600", "release", "touch 310 610", "release");
         g.Until(() => Count(g, "splits: flag on 8") == 3, 3);
+        g.Do("key Space", "key Space");
+        g.Until(() => Count(g, "splits: flag on") == 4, 3);
+        Assert.Equal(4, Count(g, "splits: flag on 8 "));
     }
 
     [Fact]
