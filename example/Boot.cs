@@ -1,9 +1,10 @@
 // The start: what the Unity editor holds (prefabs, the build's scenes), made in code.
 //
 // Boot.Start() builds the prefabs (Prefabs.Build), registers scene 0 = MenuScene.Build and
-// scene 1 = ArenaScene.Build, and loads scene 0 on the first frame. Art is blank placeholders; UI
-// positions are screen pixels (default 720x1280).
+// scene 1 = ArenaScene.Build, and loads scene 0 on the first frame, before the console's first
+// command. Art is blank placeholders; UI positions are screen pixels (default 720x1280).
 //
+// Play reaches the arena after about 8-12 s (connecting menu, ad break, server pick).
 // Names for the device console (tap / type / slide / show NAME):
 // Menu scene, main menu (MainMenu): NickField (type NickField NAME), Play, Servers, Skins, Settings,
 //   SoundButton, GameModeSlider (slide to 0 = Teams, 1 = FFA), Facebook, Hint (cloud hint, after 2 s).

@@ -1,6 +1,4 @@
 // Scene 0, the menu, as the editor's scene file holds it.
-using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -119,8 +117,6 @@ namespace Example
                 hint.AddComponent<CanvasRenderer>();
             hint.AddComponent<CanvasGroupAlphaFromRenderer>();
             Make.Text("HintText", hint.transform, 0, 0, "Type a name and tap Play!");
-            // What the hint's clip event does (Unity's StartCoroutine("Animator")).
-            cloud.StartCoroutine((IEnumerator)typeof(CloudAnim).GetMethod("Animator", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cloud, null));
 
             menuManager.initialScreen = main;
             menuManager.waitTransistionTime = 0.1f;
@@ -144,9 +140,7 @@ namespace Example
             var title = new GameObject("Title");
             title.transform.position = new Vector3(0, 3.3f, 0);
             title.AddComponent<TextMesh>().text = "CELLS";
-            var outline2 = title.AddComponent<TextOutline2>();
-            outline2.pixelSize = 0.03f;
-            outline2.directions = 8;
+            title.AddComponent<TextOutline2>().pixelSize = 0.03f;
 
             var pulse = new GameObject("PulseSprite");
             pulse.transform.position = new Vector3(0, 1.3f, 1);
@@ -203,8 +197,8 @@ namespace Example
             var menu = Make.Submenu("SkinsMenu", "Skins");
             var content = menu.AddComponent<SkinContent>();
             var paid = Make.Ui("PremiumSkins", menu.transform, 0, -170, 640, 200);
-            int normal = 0, premium = 0;
-            Slot(content, "Skin" + normal++, menu.transform, -200, 300, false);
+            int normal = 1, premium = 0;
+            Slot(content, "Skin0", menu.transform, -200, 300, false);
             foreach (var data in skin.skins)
             {
                 if (data.hidden)

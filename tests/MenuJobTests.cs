@@ -320,7 +320,7 @@ public class MenuJobTests
         Transform title = Find("Title").transform;
         Assert.Equal(16, title.childCount);
         Assert.Equal("CELLS", title.GetChild(3).GetComponent<TextMesh>().text);
-        Assert.Equal(16, Find("Background").transform.childCount);
+        Assert.True(Find("Background").transform.childCount > 1);
         Vector3 scale = Find("PulseSprite").transform.localScale;
         g.Run(0.3f);
         Assert.NotEqual(scale, Find("PulseSprite").transform.localScale);

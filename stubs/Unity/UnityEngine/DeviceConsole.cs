@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine.EventSystems;
@@ -292,16 +293,17 @@ namespace UnityEngine
             return component.gameObject.activeInHierarchy && (behaviour == null || behaviour.enabled);
         }
 
-        private static void ShowText(Component component, string text)
+        private static void ShowText(List<string> shown, Component component, string text)
         {
             if (Shown(component))
             {
-                Console.WriteLine(component.gameObject.name + ": " + (text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", " | "));
+                shown.Add(component.gameObject.name + ": " + (text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", " | "));
             }
         }
 
         /// <summary>
-        /// The top menu (the active sorting-override Canvas with the highest order), then every active text.
+        /// The top menu (the active sorting-override Canvas with the highest order), then every active text
+        /// (a line repeated by several objects once, with its count).
         /// </summary>
         private static void ShowTexts()
         {
@@ -314,21 +316,26 @@ namespace UnityEngine
                 }
             }
             Console.WriteLine("menu: " + (top == null ? "none" : top.gameObject.name));
+            List<string> shown = new List<string>();
             foreach (Text text in Object.FindObjectsOfType<Text>())
             {
-                ShowText(text, text.text);
+                ShowText(shown, text, text.text);
             }
             foreach (InputField field in Object.FindObjectsOfType<InputField>())
             {
-                ShowText(field, field.text);
+                ShowText(shown, field, field.text);
             }
             foreach (TextMesh mesh in Object.FindObjectsOfType<TextMesh>())
             {
-                ShowText(mesh, mesh.text);
+                ShowText(shown, mesh, mesh.text);
             }
             foreach (tk2dTextMesh mesh in Object.FindObjectsOfType<tk2dTextMesh>())
             {
-                ShowText(mesh, mesh.text);
+                ShowText(shown, mesh, mesh.text);
+            }
+            foreach (IGrouping<string, string> line in shown.GroupBy(line => line))
+            {
+                Console.WriteLine(line.Count() == 1 ? line.Key : line.Key + " (" + line.Count() + " times)");
             }
         }
 

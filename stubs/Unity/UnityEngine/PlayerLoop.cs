@@ -75,6 +75,7 @@ namespace UnityEngine
 
         public static void Run(TextReader input)
         {
+            Frame();
             DeviceConsole.Attach(input);
             while (!quitSent) Frame();
         }
