@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 
-        public static void LogWarning(object message) { Log(message); }
-
         public static void LogError(object message) { Console.Error.WriteLine(message); }
 
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }

@@ -3,8 +3,7 @@ namespace UnityEngine
 {
     public enum NetworkReachability
     {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
+        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork,
     }
 }

@@ -47,11 +47,6 @@ namespace UnityEngine
             return (T)Clone(original, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, position, rotation);
-        }
-
         public static void Destroy(Object obj)
         {
             if (obj is not null) PlayerLoop.destroying.Add(obj);

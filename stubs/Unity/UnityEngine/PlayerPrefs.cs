@@ -79,16 +79,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) => Get<object>(key, null) != null;
-
-        public static void DeleteAll()
-        {
-            lock (sync)
-            {
-                Load();
-                values.Clear();
-            }
-        }
 
         public static void Save()
         {

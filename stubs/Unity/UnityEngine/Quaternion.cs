@@ -29,8 +29,6 @@ namespace UnityEngine
             return qy * qx * qz;
         }
 
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-
         private static Quaternion AxisHalf(float degrees, float ax, float ay, float az)
         {
             double half = degrees * Mathf.Deg2Rad * 0.5;

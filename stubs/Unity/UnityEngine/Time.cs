@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float time { get { return (float)timeD; } }
-
         public static float timeScale { get; set; } = 1f;
 
         public static int frameCount { get; internal set; }

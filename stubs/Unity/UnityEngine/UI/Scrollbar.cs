@@ -9,8 +9,7 @@ namespace UnityEngine.UI
         {
             LeftToRight,
             RightToLeft,
-            BottomToTop,
-            TopToBottom
+            BottomToTop
         }
 
         public Direction direction;
