@@ -151,7 +151,6 @@ public sealed class Game : IDisposable
 
     public void Dispose()
     {
-        if (Environment.GetEnvironmentVariable("GAME_LOG") != null) File.AppendAllText(Environment.GetEnvironmentVariable("GAME_LOG"), Printed);
         PlayerLoop.Reset();
         Server.Dispose();
         try { Directory.Delete(dir, true); } catch (IOException) { }
