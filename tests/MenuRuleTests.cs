@@ -1,6 +1,11 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
@@ -23,6 +28,33 @@ public class MenuRuleTests
         Game g = Game.Boot();
         g.Until(() => GameMasterServer.instance.downloaded);
         return g;
+    }
+
+    [Fact]
+    public void TheServerListIsAskedAgainAfterFiveSilentSecondsAlternatingWithTheBackupHost()
+    {
+        using Game g = new Game();
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        Environment.SetEnvironmentVariable("WWW_HOST", "127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+        List<string> hosts = new List<string>();
+        Task.Run(() =>
+        {
+            while (true)
+            {
+                StreamReader request = new StreamReader(silent.AcceptTcpClient().GetStream());
+                string line;
+                while (!string.IsNullOrEmpty(line = request.ReadLine()))
+                    if (line.StartsWith("Host: ")) lock (hosts) hosts.Add(line.Substring(6));
+            }
+        });
+        GameMasterServer.retry = 0;
+        g.Boot();
+        g.Run(4.5f);
+        Assert.Single(hosts);
+        g.Until(() => hosts.Count == 3, 10);
+        Assert.Equal(new[] { "masterserver.example", "masterserver.example", "masterserver-backup.example" }, hosts);
+        silent.Stop();
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.WWW: real HTTP GET (POST with a form) in the background; env WWW_HOST (host:port) redirects every request, keeping path and query.
+// Stand-in for Unity's UnityEngine.WWW: real HTTP GET (POST with a form) in the background; env WWW_HOST (host:port) redirects every request, keeping path, query and Host header.
 using System;
 using System.Net.Http;
 using System.Threading;
@@ -23,9 +23,10 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            string target = Redirect(url);
-            HttpContent content = form == null ? null : new FormUrlEncodedContent(form.fields);
-            Task.Run(() => Fetch(target, content));
+            HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, Redirect(url));
+            request.Headers.Host = new Uri(url).Authority;
+            request.Content = form == null ? null : new FormUrlEncodedContent(form.fields);
+            Task.Run(() => Fetch(request));
         }
 
         public bool isDone => done;
@@ -44,13 +45,11 @@ namespace UnityEngine
             return b.Uri.AbsoluteUri;
         }
 
-        private async Task Fetch(string target, HttpContent content)
+        private async Task Fetch(HttpRequestMessage request)
         {
             try
             {
-                using (HttpResponseMessage response = content == null
-                    ? await client.GetAsync(target, cancel.Token)
-                    : await client.PostAsync(target, content, cancel.Token))
+                using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -63,7 +62,7 @@ namespace UnityEngine
             }
             finally
             {
-                content?.Dispose();
+                request.Dispose();
                 done = true;
             }
         }
