@@ -156,9 +156,14 @@ public class MenuJobTests
     public void J09_JoinChosenServer()
     {
         using Game g = Game.Boot();
-        g.Join();
-        Assert.Contains("Ad shown", g.Printed);
-        Assert.Equal(MultiplayerManagerEnhanced.ConnectionStatus.Connected, MultiplayerManagerEnhanced.instance.connectionStatus);
+        g.Do("tap Servers");
+        g.Until(() => Find("ServerRow(Clone)") != null);
+        g.Do("tap ServerRow(Clone)");
+        g.Until(() => TopMenu == "ConnectingMenu" && g.Printed.Contains("Ad shown"));
+        g.Run(1.6f);
+        Assert.Null(MultiplayerManagerEnhanced.instance);
+        g.Until(() => MultiplayerManagerEnhanced.instance != null
+            && MultiplayerManagerEnhanced.instance.connectionStatus == MultiplayerManagerEnhanced.ConnectionStatus.Connected, 5);
     }
 
     [Fact]
