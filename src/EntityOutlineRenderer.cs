@@ -15,9 +15,6 @@ public class EntityOutlineRenderer : MonoBehaviour
 
     void LateUpdate()
     {
-        if (entity == null || spriteRenderer == null)
-            return;
-
         Color c = entity.color;
         SkinData skin = EntityRenderer.FindSkin(entity.skinId);
         if (skin != null && skin.whiteBorder)

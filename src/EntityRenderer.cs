@@ -17,9 +17,6 @@ public class EntityRenderer : MonoBehaviour
 
     void LateUpdate()
     {
-        if (entity == null || spriteRenderer == null)
-            return;
-
         spriteRenderer.color = entity.color;
         drawnSize = entity.size * 2f;
 
@@ -44,14 +41,10 @@ public class EntityRenderer : MonoBehaviour
     /// </summary>
     public bool ShouldUseSimpleMesh()
     {
-        if (ignoreWorld || entity == null)
+        if (ignoreWorld)
             return false;
 
-        Camera camera = Camera.main;
-        if (camera == null || camera.orthographicSize <= 0f)
-            return false;
-
-        float pixelsPerUnit = Screen.height / (camera.orthographicSize * 2f);
+        float pixelsPerUnit = Screen.height / (Camera.main.orthographicSize * 2f);
         return entity.size * 2f * pixelsPerUnit < simpleMeshPixels;
     }
 
