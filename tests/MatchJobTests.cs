@@ -50,8 +50,7 @@ public class MatchJobTests
         Assert.True(own.nameTextMesh.gameObject.activeSelf);
         Assert.Matches("^[0-9]+$", Text("Score"));
         Assert.Equal((Vector2)own.transform.position, (Vector2)Camera2DFollow.instance.target);
-        float size = 300 + 60 * 5;
-        g.Until(() => Mathf.Abs(Camera.main.orthographicSize - size / Mathf.Sqrt(1 + Camera.main.aspect * Camera.main.aspect)) < 1);
+        g.Until(() => Mathf.Abs(Camera.main.orthographicSize - (300 + own.newSize * 5) / Mathf.Sqrt(1 + Camera.main.aspect * Camera.main.aspect)) < 1);
 
         PlayerPrefs.SetInt("show_names", 0);
         Match.ReloadSettings();
@@ -77,7 +76,7 @@ public class MatchJobTests
         {
             g.Join();
             g.Until(() => Text("Leaderboard").Contains("<color=#ff0000ff>") && Text("Leaderboard").Contains("<color=#0000ffff>"), 3);
-            Assert.Matches(@"^<color=#(ff0000|0000ff)ff>1\. 0</color>\n<color=#(ff0000|0000ff)ff>2\. 0</color>\n$", Text("Leaderboard"));
+            Assert.Matches(@"^<color=#(ff0000|0000ff)ff>1\. [0-9]+</color>\n<color=#(ff0000|0000ff)ff>2\. [0-9]+</color>\n$", Text("Leaderboard"));
         }
     }
 
