@@ -350,13 +350,13 @@ public class GameMasterServer : MonoBehaviour
         foreach (var server in serverList)
         {
             nextPingID++;
-            SendPing(server.IP, nextPingID);
             pingRequests.Add(new PingRequest
             {
                 ID = nextPingID,
                 Time = DateTime.Now,
                 Server = server
             });
+            SendPing(server.IP, nextPingID);
         }
     }
 
