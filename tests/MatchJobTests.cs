@@ -174,6 +174,7 @@ public class MatchJobTests
         PlayerPrefs.SetInt("highscore", 600);
         g.Boot();
         g.Join();
+        PlayerPrefs.SetInt("highscore", 0);
         MultiplayerManagerEnhanced.highscoreInThisSession = 300;
 
         g.Do("pause");

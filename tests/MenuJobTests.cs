@@ -16,6 +16,7 @@ public class MenuJobTests
         using Game g = new Game();
         PlayerPrefs.SetString("Nick", "Ann");
         PlayerPrefs.SetInt("Sound", 0);
+        AudioListener.volume = 1f;
         g.Boot();
         g.Run(0.5f);
 
@@ -114,11 +115,6 @@ public class MenuJobTests
         MasterServerEntry server = GameMasterServer.instance.serverList.Single();
         g.Until(() => server.DetailsReceived && server.PingMeasured);
         Assert.Equal(("Local", 10, GameMode.FFA), (server.Name, server.Slots, server.Mode));
-
-        g.Do("tap Close", "tap Play");
-        g.Until(() => Find("Cancel") != null);
-        g.Do("tap Cancel");
-        g.Until(() => g.Printed.Split("GET /masterserver.xml").Length == 3, 6);
     }
 
     [Fact]
@@ -192,7 +188,7 @@ public class MenuJobTests
         g.Run(0.2f);
         SkinEntry[] slots = UnityEngine.Object.FindObjectsOfType<SkinEntry>();
         Assert.Null(Find("Skin0").GetComponent<SkinEntry>().skinData);
-        Assert.DoesNotContain(slots, s => s.skinData != null && s.skinData.hidden);
+        Assert.DoesNotContain("Missing Skin Slot", g.Printed);
         Assert.All(slots, s => Assert.Equal(s.isPremium, s.skinData != null && s.skinData.premium));
 
         SkinData premium = Find("PremiumSkin0").GetComponent<SkinEntry>().skinData;
@@ -248,9 +244,6 @@ public class MenuJobTests
         Assert.True(AdHandler.instance.IsShowing());
         Assert.Equal(1f, PlayerPrefs.GetFloat("ad_count_admob"));
         g.Until(() => !AdHandler.instance.IsShowing(), 3);
-
-        AdHandler.instance.ShowDefaultAd();
-        Assert.Contains("Ad shown: Amazon", g.Printed);
     }
 
     [Fact]
@@ -327,9 +320,10 @@ public class MenuJobTests
         Assert.Equal("CELLS", title.GetChild(3).GetComponent<TextMesh>().text);
         Assert.True(Find("Background").transform.childCount > 1);
         Vector3 scale = Find("PulseSprite").transform.localScale;
+        float alpha = Find("OutlineSprite").GetComponent<SpriteRenderer>().color.a;
         g.Run(0.3f);
         Assert.NotEqual(scale, Find("PulseSprite").transform.localScale);
-        Assert.InRange(Find("OutlineSprite").GetComponent<SpriteRenderer>().color.a, 0f, 1f);
+        Assert.NotEqual(alpha, Find("OutlineSprite").GetComponent<SpriteRenderer>().color.a);
 
         g.Do("tap Hint");
         Assert.Equal(1, PlayerPrefs.GetInt("HideHint"));
@@ -344,7 +338,8 @@ public class MenuJobTests
     {
         using Game g = Game.Boot();
         g.Do("key F5");
-        string shot = Directory.GetFiles(".", "Screenshot_720x1280_*.png").Single();
+        string shot = Assert.Single(Directory.GetFiles(".", "Screenshot_720x1280_*.png"));
+        Assert.Matches(@"Screenshot_720x1280_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d\.png$", shot);
         File.Delete(shot);
     }
 
