@@ -6,7 +6,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         static readonly List<Camera> all = new List<Camera>();
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public Camera()

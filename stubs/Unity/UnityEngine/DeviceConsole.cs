@@ -283,8 +283,8 @@ namespace UnityEngine
             Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
             Vector2 half = new Vector2((before + distance) / 2f, 0f);
             Vector2 move = new Vector2(distance / 2f, 0f);
-            nextTouches.Add(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = centre - half, deltaPosition = -move });
-            nextTouches.Add(new Touch { fingerId = 1, phase = TouchPhase.Moved, position = centre + half, deltaPosition = move });
+            nextTouches.Add(new Touch { position = centre - half, deltaPosition = -move });
+            nextTouches.Add(new Touch { position = centre + half, deltaPosition = move });
         }
 
         private static bool Shown(Component component)

@@ -59,10 +59,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) is null) AddComponent(t);
-            }
+                if (GetComponent(r.m_Type0) is null) AddComponent(r.m_Type0);
             if (typeof(RectTransform).IsAssignableFrom(type) || IsUI(type))
             {
                 MakeRect();
@@ -98,18 +95,18 @@ namespace UnityEngine
             return found.Length > 0 ? found[0] : default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            Collect(found, includeInactive);
+            Collect(found);
             return found.ToArray();
         }
 
-        void Collect<T>(List<T> found, bool includeInactive)
+        void Collect<T>(List<T> found)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (!activeInHierarchy) return;
             foreach (Component c in components) if (c is T t) found.Add(t);
-            foreach (Transform child in m_Transform.children) child.gameObject.Collect(found, includeInactive);
+            foreach (Transform child in m_Transform.children) child.gameObject.Collect(found);
         }
 
         internal Component Attach(Component c)

@@ -11,10 +11,5 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
     }
 }

@@ -3,9 +3,8 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        public static AsyncOperation UnloadUnusedAssets()
+        public static void UnloadUnusedAssets()
         {
-            return new AsyncOperation { isDone = true };
         }
     }
 }

@@ -9,14 +9,10 @@ namespace UnityEngine
         /// <summary>
         /// Centred on the position: the sprite's pixels / pixelsPerUnit times the scale through the parents.
         /// </summary>
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
-                if (sprite == null)
-                {
-                    return base.bounds;
-                }
                 float x = sprite.rect.width / sprite.pixelsPerUnit;
                 float y = sprite.rect.height / sprite.pixelsPerUnit;
                 for (Transform t = transform; t != null; t = t.parent)

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.WaitForSeconds: a coroutine waits that much scaled time.
 namespace UnityEngine
 {
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
 

@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : MonoBehaviour, IPointerClickHandler, ISubmitHandler
+    public class Toggle : MonoBehaviour, IPointerClickHandler
     {
         [SerializeField] private bool m_IsOn;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
@@ -24,11 +24,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Flip();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
         {
             Flip();
         }
