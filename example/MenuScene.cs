@@ -113,8 +113,6 @@ namespace Example
             hint.AddComponent<SimpleRectSelection>();
             hint.AddComponent<Button>().onClick.AddListener(cloud.HideAnimator);
             hint.AddComponent<CanvasGroup>();
-            if (hint.GetComponent<CanvasRenderer>() == null)
-                hint.AddComponent<CanvasRenderer>();
             hint.AddComponent<CanvasGroupAlphaFromRenderer>();
             Make.Text("HintText", hint.transform, 0, 0, "Type a name and tap Play!");
 

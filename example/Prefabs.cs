@@ -6,7 +6,6 @@ namespace Example
 {
     public static class Prefabs
     {
-        public static GameObject Root;
         public static Entity Cell;
         public static MultiplayerManagerEnhanced MatchManager;
         public static GameObject ServerRow;
@@ -15,11 +14,11 @@ namespace Example
 
         public static void Build()
         {
-            Root = new GameObject("Prefabs");
-            Root.SetActive(false);
-            Object.DontDestroyOnLoad(Root);
+            var root = new GameObject("Prefabs");
+            root.SetActive(false);
+            Object.DontDestroyOnLoad(root);
 
-            var cell = Child("Cell", Root.transform);
+            var cell = Child("Cell", root.transform);
             var body = cell.AddComponent<SpriteRenderer>();
             body.sprite = Make.Sprite(100, 100);
             Cell = cell.AddComponent<Entity>();
@@ -39,10 +38,10 @@ namespace Example
             Cell.directionPointer.SetActive(false);
             Cell.directionPointer.AddComponent<SpriteRenderer>().sprite = Make.Sprite(10, 10);
 
-            MatchManager = Child("MatchManager", Root.transform).AddComponent<MultiplayerManagerEnhanced>();
+            MatchManager = Child("MatchManager", root.transform).AddComponent<MultiplayerManagerEnhanced>();
             MatchManager.playerPrefab = Cell;
 
-            ServerRow = Make.Image("ServerRow", Root.transform, 0, 0, 640, 110).gameObject;
+            ServerRow = Make.Image("ServerRow", root.transform, 0, 0, 640, 110).gameObject;
             var entry = ServerRow.AddComponent<ServerMenuEntry>();
             ServerRow.AddComponent<Button>().onClick.AddListener(entry.Select);
             entry.name = Make.Text("ServerName", ServerRow.transform, -160, 25, "").gameObject;
@@ -50,11 +49,11 @@ namespace Example
             entry.players = Make.Text("ServerPlayers", ServerRow.transform, 160, -25, "").gameObject;
             entry.gameMode = Make.Text("ServerMode", ServerRow.transform, -160, -25, "").gameObject;
 
-            AutoRow = Make.Image("AutoRow", Root.transform, 0, 0, 640, 110).gameObject;
+            AutoRow = Make.Image("AutoRow", root.transform, 0, 0, 640, 110).gameObject;
             AutoRow.AddComponent<Button>().onClick.AddListener(AutoRow.AddComponent<ServerMenuEntryAuto>().Select);
             Make.Text("AutoText", AutoRow.transform, 0, 0, "Auto select");
 
-            GridTile = Child("GridTile", Root.transform);
+            GridTile = Child("GridTile", root.transform);
             GridTile.AddComponent<SpriteRenderer>().sprite = Make.Sprite(512, 512, 1);
         }
 

@@ -9,9 +9,9 @@ public class FastList<T>
     private T[] items;
     private int count;
 
-    public FastList(int capacity = 16)
+    public FastList()
     {
-        items = new T[Math.Max(capacity, 1)];
+        items = new T[16];
     }
 
     public int Count
@@ -22,7 +22,6 @@ public class FastList<T>
     public T this[int index]
     {
         get { return items[index]; }
-        set { items[index] = value; }
     }
 
     public void Add(T item)

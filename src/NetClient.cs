@@ -35,7 +35,6 @@ public class NetClient
     public Action<byte[], IPEndPoint> OnMessageReceived;
 
     private Socket socket;
-    private Thread receiveThread;
     private Timer resendTimer;
     private volatile bool started;
     private int port;
@@ -55,12 +54,7 @@ public class NetClient
         get { return port; }
     }
 
-    public void Start()
-    {
-        Start(0);
-    }
-
-    public void Start(int port)
+    public void Start(int port = 0)
     {
         if (started)
         {
@@ -72,8 +66,7 @@ public class NetClient
         this.port = ((IPEndPoint)socket.LocalEndPoint).Port;
         started = true;
 
-        receiveThread = new Thread(ReceiveLoop) { IsBackground = true, Name = "NetClient " + this.port };
-        receiveThread.Start();
+        new Thread(ReceiveLoop) { IsBackground = true, Name = "NetClient " + this.port }.Start();
         resendTimer = new Timer(Resend, null, ResendMilliseconds, ResendMilliseconds);
     }
 
@@ -113,19 +106,13 @@ public class NetClient
     public void Close()
     {
         started = false;
-        try
+        if (resendTimer != null)
         {
-            if (resendTimer != null)
-            {
-                resendTimer.Dispose();
-            }
-            if (socket != null)
-            {
-                socket.Close();
-            }
+            resendTimer.Dispose();
         }
-        catch (Exception)
+        if (socket != null)
         {
+            socket.Close();
         }
         lock (sync)
         {

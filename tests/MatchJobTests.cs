@@ -18,9 +18,9 @@ public class MatchJobTests
     }
 
     /// <summary>A match with the touch panel steering (not a first run, joystick off).</summary>
-    static Game TouchMatch(params string[] serverArgs)
+    static Game TouchMatch()
     {
-        Game g = new Game(serverArgs);
+        Game g = new Game();
         PlayerPrefs.SetInt("highscore", 1);
         PlayerPrefs.SetInt("use_joystick", 0);
         g.Boot();

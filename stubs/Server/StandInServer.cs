@@ -1,7 +1,6 @@
 // Stand-in for the game's live master, verification and game servers: options, start and stop.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 /// <summary>
 /// Options (defaults): --udp 27015 --http 8080 --xml stubs/Server/masterserver.xml --name Local
@@ -29,14 +28,7 @@ public class StandInServer : IDisposable
             options[key] = args[i + 1];
         }
 
-        string xml = options["xml"];
-        string besideExe = Path.Combine(AppContext.BaseDirectory, "masterserver.xml");
-        if (!File.Exists(xml) && File.Exists(besideExe))
-        {
-            xml = besideExe;
-        }
-
-        http = new StandInHttp(int.Parse(options["http"]), xml);
+        http = new StandInHttp(int.Parse(options["http"]), options["xml"]);
         game = new StandInGame(options);
     }
 

@@ -5,27 +5,21 @@ namespace UnityStandardAssets.CrossPlatformInput
 {
     public static class CrossPlatformInputManager
     {
-        static readonly Dictionary<string, VirtualAxis> axes = new Dictionary<string, VirtualAxis>();
         static readonly HashSet<string> buttonsDown = new HashSet<string>();
 
         public class VirtualAxis
         {
-            public string name { get; private set; }
-
             public VirtualAxis(string name)
             {
-                this.name = name;
             }
 
             public void Remove()
             {
-                axes.Remove(name);
             }
         }
 
         public static void RegisterVirtualAxis(VirtualAxis axis)
         {
-            axes[axis.name] = axis;
         }
 
         public static bool GetButton(string name)
@@ -45,7 +39,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         internal static void ResetState()
         {
-            axes.Clear();
             buttonsDown.Clear();
         }
     }

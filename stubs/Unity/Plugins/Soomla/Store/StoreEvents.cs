@@ -8,8 +8,8 @@ namespace Soomla.Store
     {
         public static event Action<PurchasableVirtualItem> OnMarketPurchaseStarted;
         public static event Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase;
-        public static event Action<PurchasableVirtualItem> OnItemPurchaseStarted;
-        public static event Action<PurchasableVirtualItem, string> OnItemPurchased;
+        public static event Action<PurchasableVirtualItem> OnItemPurchaseStarted { add { } remove { } }
+        public static event Action<PurchasableVirtualItem, string> OnItemPurchased { add { } remove { } }
         public static event Action OnSoomlaStoreInitialized;
 
         internal static void RaiseMarketPurchaseStarted(PurchasableVirtualItem item)
@@ -34,8 +34,6 @@ namespace Soomla.Store
         {
             OnMarketPurchaseStarted = null;
             OnMarketPurchase = null;
-            OnItemPurchaseStarted = null;
-            OnItemPurchased = null;
             OnSoomlaStoreInitialized = null;
         }
     }
