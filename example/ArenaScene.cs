@@ -20,8 +20,24 @@ namespace Example
             var menuManager = new GameObject("MenuManager").AddComponent<MenuManager>();
             Make.Darkening();
 
-            // The HUD stays active under other menus: its PingCounter must keep counting.
-            var hud = Make.Menu("HUD", false);
+            // Always active, under the menus: the PingCounter keeps counting, the controls that
+            // ElementLinks sets up stay reachable when the settings reload them during a match, and
+            // the BackMenu (press = Pause, which answers only while the HUD shows) gets the resume.
+            var overlay = Make.Ui("Overlay", null, w / 2, h / 2, w, h);
+            overlay.AddComponent<Canvas>();
+            var o = overlay.transform;
+            var reconnecting = Make.Text("Reconnecting", o, 0, 300, "Reconnecting...").gameObject;
+            reconnecting.SetActive(false);
+            var ping = Make.Text("Ping", o, -250, 600, "").gameObject.AddComponent<PingCounter>();
+            ping.connectingmenu = reconnecting;
+            var links = overlay.AddComponent<ElementLinks>();
+            links.joystickTargetImage = Make.Image("JoystickTarget", o, 0, 0, 40, 40);
+            links.buttonAttackLeft = Hold("SplitLeft", o, -250, -450, "Split");
+            links.buttonAttackRight = Hold("SplitRight", o, 250, -450, "Split");
+            links.joystickLeft = Joystick("JoystickLeft", o, -220, -420);
+            links.joystickRight = Joystick("JoystickRight", o, 220, -420);
+
+            var hud = Make.Menu("HUD", true);
             var canvas = hud.GetComponent<Canvas>();
             canvas.overrideSorting = true;
             canvas.sortingOrder = 1;
@@ -31,24 +47,16 @@ namespace Example
             Make.Image("JoystickPanel", t, 0, 0, w, h).gameObject.AddComponent<JoystickPanel>();
             Make.Text("Score", t, 0, 580, "0").gameObject.AddComponent<ScoreText>();
             Make.Text("Leaderboard", t, 160, 420, "").gameObject.AddComponent<LeaderboardText>();
-            var reconnecting = Make.Text("Reconnecting", t, 0, 300, "Reconnecting...").gameObject;
-            reconnecting.SetActive(false);
-            var ping = Make.Text("Ping", t, -250, 600, "").gameObject.AddComponent<PingCounter>();
-            ping.connectingmenu = reconnecting;
             Make.Image("DirectionRing", t, 0, 0, 200, 200).gameObject.AddComponent<DirectionRing>();
-            var links = hud.AddComponent<ElementLinks>();
-            links.joystickTargetImage = Make.Image("JoystickTarget", t, 0, 0, 40, 40);
-            links.buttonAttackLeft = Hold("SplitLeft", t, -250, -450, "Split");
-            links.buttonAttackRight = Hold("SplitRight", t, 250, -450, "Split");
-            links.joystickLeft = Joystick("JoystickLeft", t, -220, -420);
-            links.joystickRight = Joystick("JoystickRight", t, 220, -420);
             Hold("Eject", t, 0, -560, "Send");
 
+            var settingsMenu = MenuScene.SettingsMenu();
             var pauseMenu = Make.Submenu("PauseMenu", "Paused");
             Make.Button("Resume", pauseMenu.transform, 0, 150, 300, 120, menuManager.GoBack);
-            Make.Button("Exit", pauseMenu.transform, 0, 0, 300, 120, pauseMenu.AddComponent<PauseMenu>().GoToMenu);
+            Make.Button("Settings", pauseMenu.transform, 0, 0, 300, 120, () => menuManager.GoToMenu(settingsMenu));
+            Make.Button("Exit", pauseMenu.transform, 0, -150, 300, 120, pauseMenu.AddComponent<PauseMenu>().GoToMenu);
             var pause = Make.Button("Pause", t, 300, 580, 90, 90, () => menuManager.GoToMenu(pauseMenu));
-            hud.AddComponent<BackMenu>().press = pause.gameObject;
+            overlay.AddComponent<BackMenu>().press = pause.gameObject;
 
             var gameOverMenu = Make.Submenu("GameOverMenu", "Game over");
             var gameOver = new GameObject("GameOver").AddComponent<GameOverMenu>();

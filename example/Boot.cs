@@ -17,9 +17,10 @@
 //   id 8 is hidden), Buy, Restore.
 // ConnectingMenu: Cancel; text Status, image LoadCircle. RateUsMenu: Rate. UpdateMenu: Update.
 //   DataWarningMenu: DontShowAgain.
-// Arena scene, HUD: JoystickPanel (touch / drag / release), Knob (stick, joystick on), SplitLeft,
-//   SplitRight, Eject, Pause; texts Score, Leaderboard, Ping, Reconnecting.
-// PauseMenu: Resume, Exit, Close. GameOverMenu: Restart, Menu, Close. ConnectionLostMenu: Exit, Close.
+// Arena scene, HUD: JoystickPanel (touch / drag / release), Eject, Pause; texts Score, Leaderboard.
+//   Always under the menus: Knob (stick, joystick on), SplitLeft, SplitRight; texts Ping, Reconnecting.
+// PauseMenu: Resume, Settings (the SettingsMenu above), Exit, Close. GameOverMenu: Restart, Menu,
+//   Close. ConnectionLostMenu: Exit, Close.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

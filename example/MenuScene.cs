@@ -168,7 +168,7 @@ namespace Example
             return menu;
         }
 
-        static GameObject SettingsMenu()
+        public static GameObject SettingsMenu()
         {
             var menu = Make.Submenu("SettingsMenu", "Settings");
             var settings = menu.AddComponent<SettingsMenu>();

@@ -211,6 +211,9 @@ public class ConnectingMenu : MonoBehaviour {
 
     public void CancelConnecting()
     {
+        // Ends the attempt being cancelled: every join routine runs on this menu and stops here,
+        // so none goes on into a later attempt.
+        StopAllCoroutines();
         connectionAllowed = false;
         alreadyConnecting = false;
         // The random query value makes caches fetch a fresh server list.

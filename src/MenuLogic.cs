@@ -108,7 +108,7 @@ public class MenuLogic : MonoBehaviour
 
     public void AutoPlay()
     {
-        StartCoroutine(AutoPlayRoutine());
+        ConnectingMenu.instance.StartCoroutine(AutoPlayRoutine());
     }
 
     /// <summary>
@@ -126,12 +126,12 @@ public class MenuLogic : MonoBehaviour
         while (AdHandler.instance.IsShowing())
             yield return new WaitForSeconds(.1f);
         yield return new WaitForSeconds(.5f);
-        StartCoroutine(ConnectingMenu.instance.AutoSelectServer());
+        ConnectingMenu.instance.StartCoroutine(ConnectingMenu.instance.AutoSelectServer());
     }
 
     public void ConnectTo(MasterServerEntry entry)
     {
-        StartCoroutine(ConnectToRoutine(entry));
+        ConnectingMenu.instance.StartCoroutine(ConnectToRoutine(entry));
     }
 
     IEnumerator ConnectToRoutine(MasterServerEntry entry)
@@ -169,7 +169,8 @@ public class MenuLogic : MonoBehaviour
     IEnumerator OpenFacebookPage()
     {
         // Tries the app first; if the app opens, OnApplicationPause sets leftApp and the browser
-        // fallback is skipped.
+        // fallback is skipped. Cleared first, so a pause before this tap does not count.
+        leftApp = false;
         Application.OpenURL("fb://page/000000000000000");
         yield return new WaitForSeconds(1f);
         if (leftApp)

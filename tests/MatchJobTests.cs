@@ -129,8 +129,14 @@ public class MatchJobTests
         g.Run(1.1f);
         Assert.InRange(Private<int>(Match, "nextPingID") - pings, 2, 3);
 
-        PlayerPrefs.SetInt("show_ping", 1);
-        Match.ReloadSettings();
+        g.Do("tap Pause");
+        g.Until(() => Find("Settings") != null);
+        g.Do("tap Settings");
+        g.Until(() => Find("ShowPingToggle") != null);
+        g.Do("tap ShowPingToggle", "tap Close");
+        g.Until(() => Find("Resume") != null);
+        g.Do("tap Resume");
+        Assert.Equal(1, PlayerPrefs.GetInt("show_ping"));
         Assert.True(Find("Ping").GetComponent<Text>().enabled);
         Assert.Matches("^PING: [0-9]+$", Text("Ping"));
         g.Until(() => g.Printed.Contains("answered ping"), 3);
@@ -181,6 +187,12 @@ public class MatchJobTests
         Assert.Equal(0f, Time.timeScale);
         g.Do("resume");
         g.Until(() => TopMenu == "PauseMenu" && Find("Exit") != null);
+        g.Do("key Escape");
+        g.Until(() => TopMenu == "HUD" && Find("PauseMenu") == null);
+        g.Run(0.3f);
+        Assert.Equal("HUD", TopMenu);
+        g.Do("tap Pause");
+        g.Until(() => Find("Exit") != null);
         g.Do("tap Exit");
         g.Until(() => Find("MainMenu") != null);
         Assert.Contains("disconnected", g.Printed);

@@ -152,14 +152,17 @@ public class MenuJobTests
     public void J09_JoinChosenServer()
     {
         using Game g = Game.Boot();
-        g.Do("tap Servers");
+        g.Do("tap Play");
+        g.Until(() => g.Printed.Contains("Ad shown"));
+        g.Do("tap Cancel", "tap Servers");
         g.Until(() => Find("ServerRow(Clone)") != null);
         g.Do("tap ServerRow(Clone)");
-        g.Until(() => TopMenu == "ConnectingMenu" && g.Printed.Contains("Ad shown"));
+        g.Until(() => TopMenu == "ConnectingMenu" && g.Printed.Split("Ad shown").Length == 3);
         g.Run(1.6f);
         Assert.Null(MultiplayerManagerEnhanced.instance);
         g.Until(() => MultiplayerManagerEnhanced.instance != null
             && MultiplayerManagerEnhanced.instance.connectionStatus == MultiplayerManagerEnhanced.ConnectionStatus.Connected, 5);
+        Assert.DoesNotContain("AutoSelect", g.Printed);
     }
 
     [Fact]
@@ -254,15 +257,18 @@ public class MenuJobTests
         g.Do("tap Settings");
         g.Until(() => !main.activeSelf);
         Assert.Equal(new[] { "MainMenu", "SettingsMenu" }, MenuManager.instance.navigationHistory.Select(m => m.name));
-        g.Run(0.3f);
-        Assert.True(UnityEngine.Object.FindObjectsOfType<DarkeningImage>().Single().color.a > 0.4f);
+        g.Until(() => UnityEngine.Object.FindObjectsOfType<DarkeningImage>().Single().color.a > 0.4f);
 
-        g.Do("key Escape");
+        g.Do("pause");
         g.Until(() => main.activeSelf && Find("SettingsMenu") == null);
         Assert.Equal("MainMenu", TopMenu);
 
-        g.Do("tap Skins", "pause");
-        g.Until(() => TopMenu == "MainMenu" && Find("SkinsMenu") == null);
+        // In the menu scene Escape closes the top menu and MenuLogic quits the game.
+        g.Do("tap Skins");
+        g.Until(() => Find("SkinsMenu") != null);
+        g.Do("key Escape");
+        Assert.Equal("MainMenu", TopMenu);
+        Assert.True(MenuLogic.instance == null);
     }
 
     [Fact]
@@ -293,7 +299,7 @@ public class MenuJobTests
     public void J24_Links()
     {
         using Game g = Game.Boot();
-        g.Do("tap Facebook");
+        g.Do("pause", "resume", "tap Facebook");
         g.Run(1.2f);
         Assert.Contains("fb://page/", g.Printed);
         Assert.Contains("https://www.facebook.com/", g.Printed);

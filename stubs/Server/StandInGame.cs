@@ -8,9 +8,9 @@ using System.Net;
 using System.Threading;
 
 /// <summary>
-/// The arena is 0..10000 square. Cells start near (5000, 5000), food lies in 4000..6000 and two
-/// viruses sit 400 units left and right of the centre. One lock guards everything: message
-/// handling on the NetClient's thread and the 20 Hz tick on its own thread.
+/// The arena is 0..10000 square. Cells start near (5000, 5000) on the viruses' line, food lies in
+/// 4000..6000 and two viruses sit 400 units left and right of the centre. One lock guards
+/// everything: message handling on the NetClient's thread and the 20 Hz tick on its own thread.
 /// </summary>
 internal class StandInGame : IDisposable
 {
@@ -371,7 +371,7 @@ internal class StandInGame : IDisposable
 
     private void Spawn(StandInClient client)
     {
-        client.Cell = NewEntity(StandInEntity.FlagName, Next(4850, 5150), Next(4850, 5150), StartSize, Color(), Color(), Color());
+        client.Cell = NewEntity(StandInEntity.FlagName, Next(4850, 5150), 5000, StartSize, Color(), Color(), Color());
         client.Cell.Owner = client;
         if (mode == GameMode.Teams)
         {

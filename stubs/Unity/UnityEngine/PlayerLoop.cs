@@ -22,7 +22,6 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.frameCount++;
-            DeviceConsole.BeginFrame();
             for (int i = 0; i < starting.Count; i++)
             {
                 MonoBehaviour b = starting[i];
@@ -33,6 +32,7 @@ namespace UnityEngine
                 }
             }
             starting.Clear();
+            DeviceConsole.BeginFrame();
             Each(true);
             for (int i = 0, n = coroutines.Count; i < n; i++)
             {
@@ -55,6 +55,7 @@ namespace UnityEngine
             {
                 quitSent = true;
                 Broadcast("OnApplicationQuit", null);
+                DestroyAll();
                 PlayerPrefs.Save();
             }
             objects.RemoveAll(g => g.destroyed);
@@ -97,9 +98,14 @@ namespace UnityEngine
             return true;
         }
 
-        public static void Reset()
+        static void DestroyAll()
         {
             foreach (GameObject g in objects.ToArray()) if (g.m_Transform.m_Parent is null) Object.DestroyNow(g);
+        }
+
+        public static void Reset()
+        {
+            DestroyAll();
             objects.Clear();
             behaviours.Clear();
             starting.Clear();
