@@ -18,9 +18,13 @@ public class EntityOutlineRenderer : MonoBehaviour
         Color c = entity.color;
         SkinData skin = EntityRenderer.FindSkin(entity.skinId);
         if (skin != null && skin.whiteBorder)
+        {
             spriteRenderer.color = new Color(1f, 1f, 1f, c.a);
+        }
         else
+        {
             spriteRenderer.color = new Color(c.r * shade, c.g * shade, c.b * shade, c.a);
+        }
 
         drawnSize = entity.size * 2f * ringScale;
     }

@@ -31,7 +31,9 @@ public class EntityRenderer : MonoBehaviour
     {
         SkinData skin = null;
         if (skinId != 0 && Skin.instance != null)
+        {
             Skin.instance.skinDictionary.TryGetValue(skinId, out skin);
+        }
         return skin;
     }
 
@@ -42,7 +44,9 @@ public class EntityRenderer : MonoBehaviour
     public bool ShouldUseSimpleMesh()
     {
         if (ignoreWorld)
+        {
             return false;
+        }
 
         float pixelsPerUnit = Screen.height / (Camera.main.orthographicSize * 2f);
         return entity.size * 2f * pixelsPerUnit < simpleMeshPixels;

@@ -16,12 +16,18 @@ public class FastList<T>
 
     public int Count
     {
-        get { return count; }
+        get
+        {
+            return count;
+        }
     }
 
     public T this[int index]
     {
-        get { return items[index]; }
+        get
+        {
+            return items[index];
+        }
     }
 
     public void Add(T item)

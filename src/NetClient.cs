@@ -46,12 +46,18 @@ public class NetClient
 
     public bool Started
     {
-        get { return started; }
+        get
+        {
+            return started;
+        }
     }
 
     public int Port
     {
-        get { return port; }
+        get
+        {
+            return port;
+        }
     }
 
     public void Start(int port = 0)

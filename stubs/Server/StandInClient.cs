@@ -22,6 +22,9 @@ internal class StandInClient
 
     public int Team
     {
-        get { return Id % 2; }
+        get
+        {
+            return Id % 2;
+        }
     }
 }

@@ -34,12 +34,18 @@ public class StandInServer : IDisposable
 
     public int UdpPort
     {
-        get { return game.Port; }
+        get
+        {
+            return game.Port;
+        }
     }
 
     public int HttpPort
     {
-        get { return http.Port; }
+        get
+        {
+            return http.Port;
+        }
     }
 
     public void Start()

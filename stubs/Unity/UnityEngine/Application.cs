@@ -5,7 +5,13 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                return RuntimePlatform.Android;
+            }
+        }
 
         public static NetworkReachability internetReachability
         {
@@ -19,7 +25,13 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static string dataPath { get { return Environment.CurrentDirectory; } }
+        public static string dataPath
+        {
+            get
+            {
+                return Environment.CurrentDirectory;
+            }
+        }
 
         public static void OpenURL(string url)
         {

@@ -7,15 +7,31 @@ namespace UnityEngine
 
         public bool enabled
         {
-            get { return m_Enabled; }
+            get
+            {
+                return m_Enabled;
+            }
             set
             {
-                if (m_Enabled == value) return;
+                if (m_Enabled == value)
+                {
+                    return;
+                }
                 m_Enabled = value;
-                (this as MonoBehaviour)?.Refresh(false);
+                MonoBehaviour b = this as MonoBehaviour;
+                if ((object)b != null)
+                {
+                    b.Refresh(false);
+                }
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject.activeInHierarchy; } }
+        public bool isActiveAndEnabled
+        {
+            get
+            {
+                return m_Enabled && m_GameObject.activeInHierarchy;
+            }
+        }
     }
 }

@@ -22,7 +22,13 @@ namespace UnityEngine
             }
         }
 
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
+        public float aspect
+        {
+            get
+            {
+                return (float)Screen.width / Screen.height;
+            }
+        }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {

@@ -5,12 +5,30 @@ namespace UnityEngine
     {
         internal GameObject m_GameObject;
 
-        public GameObject gameObject { get { return m_GameObject; } }
+        public GameObject gameObject
+        {
+            get
+            {
+                return m_GameObject;
+            }
+        }
 
-        public Transform transform { get { return m_GameObject.m_Transform; } }
+        public Transform transform
+        {
+            get
+            {
+                return m_GameObject.m_Transform;
+            }
+        }
 
-        public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+        public T GetComponent<T>()
+        {
+            return m_GameObject.GetComponent<T>();
+        }
 
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>()
+        {
+            return m_GameObject.GetComponentInChildren<T>();
+        }
     }
 }

@@ -35,20 +35,39 @@ namespace UnityEngine
             }
             wait = routine.Current;
             frame = Time.frameCount;
-            if (wait is WaitForSeconds w) until = Time.timeD + w.seconds;
+            WaitForSeconds w = wait as WaitForSeconds;
+            if (w != null)
+            {
+                until = Time.timeD + w.seconds;
+            }
         }
 
         internal bool Ready()
         {
-            if (Time.frameCount <= frame) return false;
-            switch (wait)
+            if (Time.frameCount <= frame)
             {
-                case WaitForSeconds _: return Time.timeD >= until;
-                case Coroutine c: return c.done;
-                case AsyncOperation a: return a.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
-                default: return true;
+                return false;
             }
+            if (wait is WaitForSeconds)
+            {
+                return Time.timeD >= until;
+            }
+            Coroutine c = wait as Coroutine;
+            if (c != null)
+            {
+                return c.done;
+            }
+            AsyncOperation a = wait as AsyncOperation;
+            if (a != null)
+            {
+                return a.isDone;
+            }
+            CustomYieldInstruction y = wait as CustomYieldInstruction;
+            if (y != null)
+            {
+                return !y.keepWaiting;
+            }
+            return true;
         }
     }
 }

@@ -5,14 +5,29 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { Console.Out.WriteLine(message); }
+        public static void Log(object message)
+        {
+            Console.Out.WriteLine(message);
+        }
 
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogFormat(string format, params object[] args)
+        {
+            Log(string.Format(format, args));
+        }
 
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine(message);
+        }
 
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogErrorFormat(string format, params object[] args)
+        {
+            LogError(string.Format(format, args));
+        }
 
-        public static void LogException(Exception exception) { LogError(exception); }
+        public static void LogException(Exception exception)
+        {
+            LogError(exception);
+        }
     }
 }

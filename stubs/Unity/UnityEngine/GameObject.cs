@@ -17,7 +17,10 @@ namespace UnityEngine
 
         public GameObject(string name, params Type[] components) : this(name, false)
         {
-            foreach (Type t in components) AddComponent(t);
+            foreach (Type t in components)
+            {
+                AddComponent(t);
+            }
         }
 
         internal GameObject(string name, bool rect)
@@ -28,18 +31,36 @@ namespace UnityEngine
             PlayerLoop.objects.Add(this);
         }
 
-        public Transform transform { get { return m_Transform; } }
+        public Transform transform
+        {
+            get
+            {
+                return m_Transform;
+            }
+        }
 
-        public bool activeSelf { get { return m_Active; } }
+        public bool activeSelf
+        {
+            get
+            {
+                return m_Active;
+            }
+        }
 
         public bool activeInHierarchy
         {
-            get { return !destroyed && m_Active && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy); }
+            get
+            {
+                return !destroyed && m_Active && ((object)m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
+            }
         }
 
         public void SetActive(bool value)
         {
-            if (m_Active == value) return;
+            if (m_Active == value)
+            {
+                return;
+            }
             bool was = activeInHierarchy;
             m_Active = value;
             Changed(was);
@@ -47,7 +68,13 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject g in PlayerLoop.objects) if (g.m_Name == name && g.activeInHierarchy) return g;
+            foreach (GameObject g in PlayerLoop.objects)
+            {
+                if (g.m_Name == name && g.activeInHierarchy)
+                {
+                    return g;
+                }
+            }
             return null;
         }
 
@@ -59,40 +86,70 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(r.m_Type0) is null) AddComponent(r.m_Type0);
+            {
+                if ((object)GetComponent(r.m_Type0) == null)
+                {
+                    AddComponent(r.m_Type0);
+                }
+            }
             if (typeof(RectTransform).IsAssignableFrom(type) || IsUI(type))
             {
                 MakeRect();
-                if (type == typeof(RectTransform)) return m_Transform;
+                if (type == typeof(RectTransform))
+                {
+                    return m_Transform;
+                }
             }
             Component c = Attach((Component)Activator.CreateInstance(type, true));
-            if (c is MonoBehaviour b && activeInHierarchy) b.Activate();
+            MonoBehaviour b = c as MonoBehaviour;
+            if ((object)b != null && activeInHierarchy)
+            {
+                b.Activate();
+            }
             return c;
         }
 
         public T GetComponent<T>()
         {
-            foreach (Component c in components) if (c is T t) return t;
-            return default;
+            foreach (Component c in components)
+            {
+                if (c is T)
+                {
+                    return (T)(object)c;
+                }
+            }
+            return default(T);
         }
 
         public Component GetComponent(Type type)
         {
-            foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
+            foreach (Component c in components)
+            {
+                if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
             return null;
         }
 
         public T[] GetComponents<T>()
         {
             var found = new List<T>();
-            foreach (Component c in components) if (c is T t) found.Add(t);
+            foreach (Component c in components)
+            {
+                if (c is T)
+                {
+                    found.Add((T)(object)c);
+                }
+            }
             return found.ToArray();
         }
 
         public T GetComponentInChildren<T>()
         {
             T[] found = GetComponentsInChildren<T>();
-            return found.Length > 0 ? found[0] : default;
+            return found.Length > 0 ? found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -104,29 +161,54 @@ namespace UnityEngine
 
         void Collect<T>(List<T> found)
         {
-            if (!activeInHierarchy) return;
-            foreach (Component c in components) if (c is T t) found.Add(t);
-            foreach (Transform child in m_Transform.children) child.gameObject.Collect(found);
+            if (!activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component c in components)
+            {
+                if (c is T)
+                {
+                    found.Add((T)(object)c);
+                }
+            }
+            foreach (Transform child in m_Transform.children)
+            {
+                child.gameObject.Collect(found);
+            }
         }
 
         internal Component Attach(Component c)
         {
             c.m_GameObject = this;
             components.Add(c);
-            (c as MonoBehaviour)?.Register();
+            MonoBehaviour b = c as MonoBehaviour;
+            if ((object)b != null)
+            {
+                b.Register();
+            }
             return c;
         }
 
         static bool IsUI(Type type)
         {
-            for (Type t = type; t != null; t = t.BaseType) if (t.Namespace == "UnityEngine.UI" || t.Name == "Canvas") return true;
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                if (t.Namespace == "UnityEngine.UI" || t.Name == "Canvas")
+                {
+                    return true;
+                }
+            }
             return false;
         }
 
         void MakeRect()
         {
             Transform old = m_Transform;
-            if (old is RectTransform) return;
+            if (old is RectTransform)
+            {
+                return;
+            }
             var r = new RectTransform
             {
                 m_GameObject = this,
@@ -136,8 +218,14 @@ namespace UnityEngine
                 m_Parent = old.m_Parent,
                 children = old.children,
             };
-            foreach (Transform child in r.children) child.m_Parent = r;
-            if (r.m_Parent is not null) r.m_Parent.children[r.m_Parent.children.IndexOf(old)] = r;
+            foreach (Transform child in r.children)
+            {
+                child.m_Parent = r;
+            }
+            if ((object)r.m_Parent != null)
+            {
+                r.m_Parent.children[r.m_Parent.children.IndexOf(old)] = r;
+            }
             components[0] = m_Transform = r;
             old.destroyed = true;
         }
@@ -145,45 +233,79 @@ namespace UnityEngine
         internal void Changed(bool was)
         {
             bool now = activeInHierarchy;
-            if (now == was) return;
-            if (now) WakeTree();
-            else SleepTree(false);
+            if (now == was)
+            {
+                return;
+            }
+            if (now)
+            {
+                WakeTree();
+            }
+            else
+            {
+                SleepTree(false);
+            }
         }
 
         internal void WakeTree()
         {
             for (int i = 0; i < components.Count; i++)
             {
-                if (!activeInHierarchy) return;
-                (components[i] as MonoBehaviour)?.Activate();
+                if (!activeInHierarchy)
+                {
+                    return;
+                }
+                MonoBehaviour b = components[i] as MonoBehaviour;
+                if ((object)b != null)
+                {
+                    b.Activate();
+                }
             }
             foreach (Transform child in m_Transform.children.ToArray())
-                if (child.gameObject.m_Active) child.gameObject.WakeTree();
+            {
+                if (child.gameObject.m_Active)
+                {
+                    child.gameObject.WakeTree();
+                }
+            }
         }
 
         internal void SleepTree(bool dying)
         {
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour b)
+                MonoBehaviour b = c as MonoBehaviour;
+                if ((object)b != null)
                 {
                     b.StopAllCoroutines();
                     b.Refresh(dying);
                 }
             }
             foreach (Transform child in m_Transform.children.ToArray())
-                if (dying || child.gameObject.m_Active) child.gameObject.SleepTree(dying);
+            {
+                if (dying || child.gameObject.m_Active)
+                {
+                    child.gameObject.SleepTree(dying);
+                }
+            }
         }
 
         internal void Kill()
         {
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour b && b.awoken) b.Send("OnDestroy", null);
+                MonoBehaviour b = c as MonoBehaviour;
+                if ((object)b != null && b.awoken)
+                {
+                    b.Send("OnDestroy", null);
+                }
                 c.destroyed = true;
             }
             destroyed = true;
-            foreach (Transform child in m_Transform.children.ToArray()) child.gameObject.Kill();
+            foreach (Transform child in m_Transform.children.ToArray())
+            {
+                child.gameObject.Kill();
+            }
         }
     }
 }

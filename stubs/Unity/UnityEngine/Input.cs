@@ -10,7 +10,10 @@ namespace UnityEngine
 
         public static int touchCount
         {
-            get { return touches.Count; }
+            get
+            {
+                return touches.Count;
+            }
         }
 
         public static bool GetKeyDown(KeyCode key)

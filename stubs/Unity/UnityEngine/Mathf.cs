@@ -9,22 +9,61 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
 
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Max(float a, float b) => a > b ? a : b;
+        public static float Sin(float f)
+        {
+            return (float)Math.Sin(f);
+        }
+
+        public static float Cos(float f)
+        {
+            return (float)Math.Cos(f);
+        }
+
+        public static float Atan2(float y, float x)
+        {
+            return (float)Math.Atan2(y, x);
+        }
+
+        public static float Sqrt(float f)
+        {
+            return (float)Math.Sqrt(f);
+        }
+
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
 
         // Halves go to the even number, as in Unity.
-        public static float Round(float f) => (float)Math.Round(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Round(float f)
+        {
+            return (float)Math.Round(f);
+        }
 
-        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int RoundToInt(float f)
+        {
+            return (int)Math.Round(f);
+        }
 
-        public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
 
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float Clamp01(float value)
+        {
+            return Clamp(value, 0f, 1f);
+        }
+
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
 
         public static float SmoothStep(float from, float to, float t)
         {
@@ -43,7 +82,9 @@ namespace UnityEngine
         }
 
         public static float Repeat(float t, float length)
-            => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
+        {
+            return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
+        }
 
         public static float DeltaAngle(float current, float target)
         {

@@ -27,7 +27,13 @@ namespace UnityEngine
 
         public void StopAllCoroutines()
         {
-            foreach (Coroutine c in PlayerLoop.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true;
+            foreach (Coroutine c in PlayerLoop.coroutines)
+            {
+                if (ReferenceEquals(c.owner, this))
+                {
+                    c.done = true;
+                }
+            }
         }
 
         internal void Register()
@@ -39,7 +45,10 @@ namespace UnityEngine
 
         internal void Activate()
         {
-            if (PlayerLoop.deferDepth > 0 || destroyed) return;
+            if (PlayerLoop.deferDepth > 0 || destroyed)
+            {
+                return;
+            }
             if (!awoken)
             {
                 awoken = true;
@@ -51,11 +60,17 @@ namespace UnityEngine
         internal void Refresh(bool dying)
         {
             bool on = !dying && !destroyed && awoken && enabled && m_GameObject.activeInHierarchy;
-            if (on == live) return;
+            if (on == live)
+            {
+                return;
+            }
             live = on;
             if (on)
             {
-                if (!started) PlayerLoop.starting.Add(this);
+                if (!started)
+                {
+                    PlayerLoop.starting.Add(this);
+                }
                 Send("OnEnable", null);
             }
             else
@@ -67,7 +82,10 @@ namespace UnityEngine
         internal void Send(string message, object arg)
         {
             MethodInfo m = Message(GetType(), message);
-            if (m != null) Call(m, m.GetParameters().Length == 0 ? null : new[] { arg });
+            if (m != null)
+            {
+                Call(m, m.GetParameters().Length == 0 ? null : new[] { arg });
+            }
         }
 
         internal void Call(MethodInfo m, object[] args)
@@ -84,7 +102,11 @@ namespace UnityEngine
 
         static MethodInfo Message(Type type, string name)
         {
-            if (messages.TryGetValue((type, name), out MethodInfo found)) return found;
+            MethodInfo found;
+            if (messages.TryGetValue((type, name), out found))
+            {
+                return found;
+            }
             for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -16,30 +16,64 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c ? c.gameObject.m_Name : m_Name; }
-            set { if (this is Component c) c.gameObject.m_Name = value; else m_Name = value; }
+            get
+            {
+                Component c = this as Component;
+                return (object)c != null ? c.gameObject.m_Name : m_Name;
+            }
+            set
+            {
+                Component c = this as Component;
+                if ((object)c != null)
+                {
+                    c.gameObject.m_Name = value;
+                }
+                else
+                {
+                    m_Name = value;
+                }
+            }
         }
 
-        static bool Alive(Object o) { return o is not null && !o.destroyed; }
+        static bool Alive(Object o)
+        {
+            return (object)o != null && !o.destroyed;
+        }
 
-        public static implicit operator bool(Object o) { return Alive(o); }
+        public static implicit operator bool(Object o)
+        {
+            return Alive(o);
+        }
 
         public static bool operator ==(Object a, Object b)
         {
-            return a is null || b is null ? !Alive(a) && !Alive(b) : ReferenceEquals(a, b);
+            return (object)a == null || (object)b == null ? !Alive(a) && !Alive(b) : ReferenceEquals(a, b);
         }
 
-        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
 
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
+        public override bool Equals(object other)
+        {
+            Object o = other as Object;
+            return (object)o != null ? this == o : other == null && destroyed;
+        }
 
-        public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
+        public override int GetHashCode()
+        {
+            return RuntimeHelpers.GetHashCode(this);
+        }
 
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, default);
+            return (T)Clone(original, null, default(Quaternion));
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -49,12 +83,18 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is not null) PlayerLoop.destroying.Add(obj);
+            if ((object)obj != null)
+            {
+                PlayerLoop.destroying.Add(obj);
+            }
         }
 
         public static void DestroyImmediate(Object obj)
         {
-            if (obj is not null) DestroyNow(obj);
+            if ((object)obj != null)
+            {
+                DestroyNow(obj);
+            }
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -68,31 +108,60 @@ namespace UnityEngine
             var found = new List<T>();
             foreach (GameObject g in PlayerLoop.objects)
             {
-                if (!g.activeInHierarchy) continue;
-                if (g is T t) found.Add(t);
-                foreach (Component c in g.components) if (c is T tc) found.Add(tc);
+                if (!g.activeInHierarchy)
+                {
+                    continue;
+                }
+                T t = g as T;
+                if ((object)t != null)
+                {
+                    found.Add(t);
+                }
+                foreach (Component c in g.components)
+                {
+                    T tc = c as T;
+                    if ((object)tc != null)
+                    {
+                        found.Add(tc);
+                    }
+                }
             }
             return found.ToArray();
         }
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed) return;
-            if (obj is GameObject g)
+            if (obj.destroyed)
+            {
+                return;
+            }
+            GameObject g = obj as GameObject;
+            if ((object)g != null)
             {
                 g.SleepTree(true);
                 g.Kill();
-                g.m_Transform.m_Parent?.children.Remove(g.m_Transform);
+                if ((object)g.m_Transform.m_Parent != null)
+                {
+                    g.m_Transform.m_Parent.children.Remove(g.m_Transform);
+                }
                 return;
             }
-            if (obj is MonoBehaviour b)
+            MonoBehaviour b = obj as MonoBehaviour;
+            if ((object)b != null)
             {
                 b.StopAllCoroutines();
                 b.Refresh(true);
-                if (b.awoken) b.Send("OnDestroy", null);
+                if (b.awoken)
+                {
+                    b.Send("OnDestroy", null);
+                }
             }
             obj.destroyed = true;
-            if (obj is Component c) c.gameObject.components.Remove(c);
+            Component c = obj as Component;
+            if ((object)c != null)
+            {
+                c.gameObject.components.Remove(c);
+            }
         }
 
         static Object Clone(Object original, Vector3? position, Quaternion rotation)
@@ -109,7 +178,10 @@ namespace UnityEngine
                 foreach (Component s in sources)
                 {
                     Object d = map[s];
-                    foreach (FieldInfo f in Fields(s.GetType())) f.SetValue(d, Remap(f.GetValue(s), map));
+                    foreach (FieldInfo f in Fields(s.GetType()))
+                    {
+                        f.SetValue(d, Remap(f.GetValue(s), map));
+                    }
                 }
                 if (position.HasValue)
                 {
@@ -121,7 +193,10 @@ namespace UnityEngine
             {
                 PlayerLoop.deferDepth--;
             }
-            if (g.m_Active) g.WakeTree();
+            if (g.m_Active)
+            {
+                g.WakeTree();
+            }
             return map[original];
         }
 
@@ -147,14 +222,20 @@ namespace UnityEngine
 
         static FieldInfo[] Fields(Type type)
         {
-            if (fieldCache.TryGetValue(type, out FieldInfo[] cached)) return cached;
+            FieldInfo[] cached;
+            if (fieldCache.TryGetValue(type, out cached))
+            {
+                return cached;
+            }
             var list = new List<FieldInfo>();
             for (Type t = type; t != typeof(Object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized && Copyable(f.FieldType))
+                    {
                         list.Add(f);
+                    }
                 }
             }
             return fieldCache[type] = list.ToArray();
@@ -162,29 +243,58 @@ namespace UnityEngine
 
         static bool Copyable(Type t)
         {
-            if (typeof(Delegate).IsAssignableFrom(t)) return false;
-            if (!t.IsGenericType) return true;
+            if (typeof(Delegate).IsAssignableFrom(t))
+            {
+                return false;
+            }
+            if (!t.IsGenericType)
+            {
+                return true;
+            }
             Type d = t.GetGenericTypeDefinition();
             return d != typeof(Dictionary<,>) && d != typeof(HashSet<>) && d != typeof(Stack<>) && d != typeof(Queue<>);
         }
 
         static object Remap(object value, Dictionary<Object, Object> map)
         {
-            switch (value)
+            Object o = value as Object;
+            if ((object)o != null)
             {
-                case Object o:
-                    return map.TryGetValue(o, out Object clone) ? clone : o;
-                case UnityEventBase e:
-                    return e.Clone(target => target is Object to && map.TryGetValue(to, out Object tc) ? tc : target);
-                case Array a:
-                    var array = (Array)a.Clone();
-                    if (!a.GetType().GetElementType().IsValueType)
-                        for (int i = 0; i < a.Length; i++) array.SetValue(Remap(a.GetValue(i), map), i);
-                    return array;
-                case IList l when value.GetType().IsGenericType:
-                    var list = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (object x in l) list.Add(Remap(x, map));
-                    return list;
+                Object clone;
+                return map.TryGetValue(o, out clone) ? clone : o;
+            }
+            UnityEventBase e = value as UnityEventBase;
+            if (e != null)
+            {
+                return e.Clone(target =>
+                {
+                    Object to = target as Object;
+                    Object tc;
+                    return (object)to != null && map.TryGetValue(to, out tc) ? tc : target;
+                });
+            }
+            Array a = value as Array;
+            if (a != null)
+            {
+                var array = (Array)a.Clone();
+                if (!a.GetType().GetElementType().IsValueType)
+                {
+                    for (int i = 0; i < a.Length; i++)
+                    {
+                        array.SetValue(Remap(a.GetValue(i), map), i);
+                    }
+                }
+                return array;
+            }
+            IList l = value as IList;
+            if (l != null && value.GetType().IsGenericType)
+            {
+                var list = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object x in l)
+                {
+                    list.Add(Remap(x, map));
+                }
+                return list;
             }
             return value;
         }

@@ -19,7 +19,13 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+        public static Quaternion identity
+        {
+            get
+            {
+                return new Quaternion(0f, 0f, 0f, 1f);
+            }
+        }
 
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -64,7 +70,10 @@ namespace UnityEngine
             return d >= 360f ? 0f : d;
         }
 
-        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+        public static Quaternion Inverse(Quaternion q)
+        {
+            return new Quaternion(-q.x, -q.y, -q.z, q.w);
+        }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {

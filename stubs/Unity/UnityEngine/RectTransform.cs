@@ -11,10 +11,26 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
-            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
+            get
+            {
+                return new Vector2(m_LocalPosition.x, m_LocalPosition.y);
+            }
+            set
+            {
+                m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
+            }
         }
 
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        public Vector2 sizeDelta
+        {
+            get
+            {
+                return m_SizeDelta;
+            }
+            set
+            {
+                m_SizeDelta = value;
+            }
+        }
     }
 }

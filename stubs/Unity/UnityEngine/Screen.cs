@@ -5,14 +5,28 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get { return Size(0, 720); } }
+        public static int width
+        {
+            get
+            {
+                return Size(0, 720);
+            }
+        }
 
-        public static int height { get { return Size(1, 1280); } }
+        public static int height
+        {
+            get
+            {
+                return Size(1, 1280);
+            }
+        }
 
         static int Size(int part, int fallback)
         {
-            string[] parts = Environment.GetEnvironmentVariable("SCREEN")?.Split('x');
-            return parts?.Length == 2 && int.TryParse(parts[part], out int value) ? value : fallback;
+            string screen = Environment.GetEnvironmentVariable("SCREEN");
+            string[] parts = screen != null ? screen.Split('x') : null;
+            int value;
+            return parts != null && parts.Length == 2 && int.TryParse(parts[part], out value) ? value : fallback;
         }
     }
 }

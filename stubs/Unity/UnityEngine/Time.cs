@@ -17,15 +17,30 @@ namespace UnityEngine
 
         public static int frameCount { get; internal set; }
 
-        public static float realtimeSinceStartup { get { return (float)Now; } }
+        public static float realtimeSinceStartup
+        {
+            get
+            {
+                return (float)Now;
+            }
+        }
 
-        internal static double Now { get { return watch.Elapsed.TotalSeconds; } }
+        internal static double Now
+        {
+            get
+            {
+                return watch.Elapsed.TotalSeconds;
+            }
+        }
 
         internal static void Advance()
         {
             int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
             double wait = frameStart + 1.0 / fps - Now;
-            if (wait > 0) Thread.Sleep((int)Math.Ceiling(wait * 1000));
+            if (wait > 0)
+            {
+                Thread.Sleep((int)Math.Ceiling(wait * 1000));
+            }
             double now = Now;
             deltaTime = (float)Math.Min(now - frameStart, 1.0 / 3) * timeScale;
             frameStart = now;

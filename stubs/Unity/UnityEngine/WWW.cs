@@ -29,9 +29,29 @@ namespace UnityEngine
             Task.Run(() => Fetch(request));
         }
 
-        public bool isDone => done;
-        public string text => done ? result : "";
-        public override bool keepWaiting => !done;
+        public bool isDone
+        {
+            get
+            {
+                return done;
+            }
+        }
+
+        public string text
+        {
+            get
+            {
+                return done ? result : "";
+            }
+        }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                return !done;
+            }
+        }
 
         private static string Redirect(string url)
         {

@@ -15,6 +15,8 @@ public static class AmazonAdListener
     internal static void RaiseInterstitialAdLoaded(string adType)
     {
         if (InterstitialAdLoaded != null)
+        {
             InterstitialAdLoaded(adType);
+        }
     }
 }

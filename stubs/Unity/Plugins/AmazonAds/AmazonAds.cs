@@ -22,7 +22,9 @@ public static class AmazonAds
     public static void showInterstitialAd()
     {
         if (!loaded)
+        {
             return;
+        }
         loaded = false;
         ad.Show("Amazon", null);
     }

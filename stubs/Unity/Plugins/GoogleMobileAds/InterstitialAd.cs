@@ -28,14 +28,20 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             if (!loaded)
+            {
                 return;
+            }
             loaded = false;
             if (OnAdOpening != null)
+            {
                 OnAdOpening(this, EventArgs.Empty);
+            }
             ad.Show("AdMob", () =>
             {
                 if (OnAdClosed != null)
+                {
                     OnAdClosed(this, EventArgs.Empty);
+                }
             });
         }
 

@@ -6,7 +6,13 @@ namespace UnityEngine.Advertisements
         static readonly BlankAd ad = new BlankAd();
         static bool initialized;
 
-        public static bool isShowing { get { return ad.Showing; } }
+        public static bool isShowing
+        {
+            get
+            {
+                return ad.Showing;
+            }
+        }
 
         public static void Initialize(string gameId, bool testMode)
         {

@@ -8,7 +8,13 @@ public class tk2dTextMesh : MonoBehaviour
 
     public string text
     {
-        get { return _text; }
-        set { _text = value; }
+        get
+        {
+            return _text;
+        }
+        set
+        {
+            _text = value;
+        }
     }
 }

@@ -29,10 +29,11 @@ namespace UnityEngine.EventSystems
             bool handled = false;
             foreach (Component component in target.GetComponents<Component>())
             {
-                if (!(component is T handler))
+                if (!(component is T))
                 {
                     continue;
                 }
+                T handler = (T)(object)component;
                 Behaviour behaviour = component as Behaviour;
                 if (behaviour != null && !(behaviour.enabled && behaviour.gameObject.activeInHierarchy))
                 {

@@ -3,11 +3,17 @@ namespace UnityEngine.Events
 {
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void AddListener(UnityAction call)
+        {
+            calls.Add(call);
+        }
 
         public void Invoke()
         {
-            foreach (UnityAction call in calls.ToArray()) call();
+            foreach (UnityAction call in calls.ToArray())
+            {
+                call();
+            }
         }
     }
 }

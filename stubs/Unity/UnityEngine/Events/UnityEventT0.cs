@@ -3,11 +3,17 @@ namespace UnityEngine.Events
 {
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+        public void AddListener(UnityAction<T0> call)
+        {
+            calls.Add(call);
+        }
 
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in calls.ToArray()) call(arg0);
+            foreach (UnityAction<T0> call in calls.ToArray())
+            {
+                call(arg0);
+            }
         }
     }
 }

@@ -16,7 +16,12 @@ namespace UnityEngine.SceneManagement
         internal static void Load(int index)
         {
             foreach (GameObject g in PlayerLoop.objects.ToArray())
-                if (!g.keep && g.m_Transform.m_Parent is null) Object.DestroyNow(g);
+            {
+                if (!g.keep && (object)g.m_Transform.m_Parent == null)
+                {
+                    Object.DestroyNow(g);
+                }
+            }
             PlayerLoop.deferDepth++;
             try
             {
@@ -27,7 +32,12 @@ namespace UnityEngine.SceneManagement
                 PlayerLoop.deferDepth--;
             }
             foreach (GameObject g in PlayerLoop.objects.ToArray())
-                if (g.m_Active && g.m_Transform.m_Parent is null) g.WakeTree();
+            {
+                if (g.m_Active && (object)g.m_Transform.m_Parent == null)
+                {
+                    g.WakeTree();
+                }
+            }
             PlayerLoop.Broadcast("OnLevelWasLoaded", index);
         }
     }

@@ -13,8 +13,14 @@ namespace UnityEngine.UI
 
         public virtual Color color
         {
-            get { return m_Color; }
-            set { m_Color = value; }
+            get
+            {
+                return m_Color;
+            }
+            set
+            {
+                m_Color = value;
+            }
         }
 
         public CanvasRenderer canvasRenderer

@@ -7,8 +7,14 @@ namespace UnityEngine.UI
 
         public Sprite sprite
         {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
+            get
+            {
+                return m_Sprite;
+            }
+            set
+            {
+                m_Sprite = value;
+            }
         }
 
         public virtual bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)

@@ -10,8 +10,14 @@ namespace UnityEngine.UI
 
         public string text
         {
-            get { return m_Text; }
-            set { m_Text = value ?? string.Empty; }
+            get
+            {
+                return m_Text;
+            }
+            set
+            {
+                m_Text = value ?? string.Empty;
+            }
         }
     }
 }

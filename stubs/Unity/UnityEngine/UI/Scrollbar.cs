@@ -18,7 +18,10 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get { return m_Value; }
+            get
+            {
+                return m_Value;
+            }
             set
             {
                 float clamped = Mathf.Clamp01(value);

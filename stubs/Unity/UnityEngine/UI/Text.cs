@@ -7,8 +7,14 @@ namespace UnityEngine.UI
 
         public virtual string text
         {
-            get { return m_Text; }
-            set { m_Text = value ?? string.Empty; }
+            get
+            {
+                return m_Text;
+            }
+            set
+            {
+                m_Text = value ?? string.Empty;
+            }
         }
     }
 }

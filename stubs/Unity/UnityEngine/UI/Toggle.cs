@@ -11,7 +11,10 @@ namespace UnityEngine.UI
 
         public bool isOn
         {
-            get { return m_IsOn; }
+            get
+            {
+                return m_IsOn;
+            }
             set
             {
                 if (m_IsOn == value)

@@ -50,7 +50,9 @@ namespace Soomla.Store
                 foreach (VirtualGood good in assets.GetGoods())
                 {
                     if (good.ItemId == itemId)
+                    {
                         return good;
+                    }
                 }
             }
             throw new ArgumentException("Store: no item " + itemId);

@@ -15,19 +15,25 @@ namespace Soomla.Store
         internal static void RaiseMarketPurchaseStarted(PurchasableVirtualItem item)
         {
             if (OnMarketPurchaseStarted != null)
+            {
                 OnMarketPurchaseStarted(item);
+            }
         }
 
         internal static void RaiseMarketPurchase(PurchasableVirtualItem item, string payload, Dictionary<string, string> extra)
         {
             if (OnMarketPurchase != null)
+            {
                 OnMarketPurchase(item, payload, extra);
+            }
         }
 
         internal static void RaiseSoomlaStoreInitialized()
         {
             if (OnSoomlaStoreInitialized != null)
+            {
                 OnSoomlaStoreInitialized();
+            }
         }
 
         internal static void Reset()
