@@ -16,5 +16,5 @@ public enum GameMessageType : byte
     Pong,
     Disconnected,
     ServerInfoRequest,
-    ServerInfo,
+    ServerInfo
 }

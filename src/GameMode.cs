@@ -1,5 +1,5 @@
 public enum GameMode : byte
 {
     FFA,
-    Teams,
+    Teams
 }

@@ -12,11 +12,11 @@ using System.Threading;
 /// </summary>
 public class NetClient
 {
-    private const byte HeaderUnreliable = 0;
-    private const byte HeaderReliable = 1;
-    private const byte HeaderAck = 2;
-    private const int ResendMilliseconds = 200;
-    private const int MaxSends = 50;
+    private const byte headerUnreliable = 0;
+    private const byte headerReliable = 1;
+    private const byte headerAck = 2;
+    private const int resendMilliseconds = 200;
+    private const int maxSends = 50;
 
     private class Outgoing
     {
@@ -73,7 +73,7 @@ public class NetClient
         started = true;
 
         new Thread(ReceiveLoop) { IsBackground = true, Name = "NetClient " + this.port }.Start();
-        resendTimer = new Timer(Resend, null, ResendMilliseconds, ResendMilliseconds);
+        resendTimer = new Timer(Resend, null, resendMilliseconds, resendMilliseconds);
     }
 
     public void Send(byte[] data, IPEndPoint endpoint, NetClientMessageType type)
@@ -86,7 +86,7 @@ public class NetClient
         if (type == NetClientMessageType.Unreliable)
         {
             byte[] packet = new byte[data.Length + 1];
-            packet[0] = HeaderUnreliable;
+            packet[0] = headerUnreliable;
             Buffer.BlockCopy(data, 0, packet, 1, data.Length);
             SendRaw(packet, endpoint);
             return;
@@ -100,7 +100,7 @@ public class NetClient
             message.Sequence = sequence + 1;
             lastSequence[endpoint] = message.Sequence;
             message.Packet = new byte[data.Length + 9];
-            message.Packet[0] = HeaderReliable;
+            message.Packet[0] = headerReliable;
             WriteInt(message.Packet, 1, session);
             WriteInt(message.Packet, 5, message.Sequence);
             Buffer.BlockCopy(data, 0, message.Packet, 9, data.Length);
@@ -131,7 +131,7 @@ public class NetClient
         List<Outgoing> due = new List<Outgoing>();
         lock (sync)
         {
-            outgoing.RemoveAll(m => m.Sends >= MaxSends);
+            outgoing.RemoveAll(m => m.Sends >= maxSends);
             foreach (Outgoing message in outgoing)
             {
                 message.Sends++;
@@ -203,7 +203,7 @@ public class NetClient
             return null;
         }
 
-        if (buffer[0] != HeaderUnreliable)
+        if (buffer[0] != headerUnreliable)
         {
             if (length < 9)
             {
@@ -213,7 +213,7 @@ public class NetClient
             int sequence = ReadInt(buffer, 5);
             offset = 9;
 
-            if (buffer[0] == HeaderAck)
+            if (buffer[0] == headerAck)
             {
                 lock (sync)
                 {
@@ -223,7 +223,7 @@ public class NetClient
             }
 
             byte[] ack = new byte[9];
-            ack[0] = HeaderAck;
+            ack[0] = headerAck;
             Buffer.BlockCopy(buffer, 1, ack, 1, 8);
             SendRaw(ack, source);
 

@@ -1,5 +1,5 @@
 public enum NetClientMessageType
 {
     Unreliable,
-    Reliable,
+    Reliable
 }

@@ -6,5 +6,5 @@ public enum Platform
     Unknown,
     Android,
     iOS,
-    WindowsPhone,
+    WindowsPhone
 }

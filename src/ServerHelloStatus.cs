@@ -7,5 +7,5 @@ public enum ServerHelloStatus : byte
     ServerFull,
     VersionError,
     Refused,
-    InternetProblem,
+    InternetProblem
 }

@@ -4,6 +4,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork,
+        ReachableViaLocalAreaNetwork
     }
 }

@@ -5,6 +5,6 @@ namespace UnityEngine
     {
         IPhonePlayer = 8,
         Android = 11,
-        WP8Player = 21,
+        WP8Player = 21
     }
 }
