@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Rect: an axis-aligned rectangle from its corner (x, y) and size.
+// Stand-in for Unity's UnityEngine.Rect: an axis-aligned rectangle's size (its corner is not kept).
 using System;
 
 namespace UnityEngine
@@ -6,15 +6,11 @@ namespace UnityEngine
     [Serializable]
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
         public float height;
 
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
             this.width = width;
             this.height = height;
         }

@@ -10,7 +10,7 @@ namespace UnityEngine
         {
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit };
         }
