@@ -20,7 +20,9 @@ namespace Example
             var go = new GameObject(name, typeof(RectTransform));
             var rect = go.GetComponent<RectTransform>();
             if (parent != null)
+            {
                 rect.SetParent(parent, false);
+            }
             rect.localPosition = new Vector3(x, y, 0);
             rect.sizeDelta = new Vector2(w, h);
             return go;
@@ -45,7 +47,9 @@ namespace Example
             var go = Image(name, parent, x, y, w, h).gameObject;
             var button = go.AddComponent<Button>();
             if (click != null)
+            {
                 button.onClick.AddListener(click);
+            }
             if (animated)
             {
                 go.AddComponent<Animator>();
@@ -62,7 +66,9 @@ namespace Example
             var hider = menu.AddComponent<MenuHider>();
             var animator = menu.AddComponent<Animator>();
             if (hideWhenClosed)
+            {
                 animator.RegisterTrigger("Closed", () => hider.hide = true);
+            }
             return menu;
         }
 
@@ -72,7 +78,9 @@ namespace Example
             var menu = Menu(name, true);
             menu.SetActive(false);
             if (title != null)
+            {
                 Text(name + "Title", menu.transform, 0, 450, title);
+            }
             var button = Button(close, menu.transform, 280, 560, 100, 100, first);
             button.onClick.AddListener(button.gameObject.AddComponent<CloseButton>().Clicked);
             menu.AddComponent<BackMenu>().press = button.gameObject;

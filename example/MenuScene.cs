@@ -22,7 +22,9 @@ namespace Example
             var skin = new GameObject("Skin").AddComponent<Skin>();
             skin.text = new Texture2D[8];
             for (int i = 0; i < skin.text.Length; i++)
+            {
                 skin.text[i] = new Texture2D(256, 256);
+            }
             skin.ListFromTex();
             skin.skins[5].premium = true;
             skin.skins[6].premium = true;
@@ -200,11 +202,17 @@ namespace Example
             foreach (var data in skin.skins)
             {
                 if (data.hidden)
+                {
                     continue;
+                }
                 if (data.premium)
+                {
                     Slot(content, "PremiumSkin" + premium, paid.transform, -150 + 300 * premium++, 0, true);
+                }
                 else
+                {
                     Slot(content, "Skin" + normal, menu.transform, -200 + 200 * (normal % 3), 300 - 180 * (normal++ / 3), false);
+                }
             }
             var buy = Make.Button("Buy", menu.transform, -150, -420, 260, 110, () => StoreLogic.instance.BuyPremium());
             var restore = Make.Button("Restore", menu.transform, 150, -420, 260, 110, () => StoreLogic.instance.RestorePurchases());

@@ -50,7 +50,10 @@ internal class StandInGame : IDisposable
 
     public int Port
     {
-        get { return net.Port; }
+        get
+        {
+            return net.Port;
+        }
     }
 
     public void Start()
@@ -426,19 +429,40 @@ internal class StandInGame : IDisposable
 
     private static void Write(BinaryWriter writer, object value)
     {
-        switch (value)
+        if (value is byte)
         {
-            case byte b: writer.Write(b); break;
-            case int i: writer.Write(i); break;
-            case float f: writer.Write(f); break;
-            case string s: writer.Write(s); break;
-            case byte[] bytes: writer.Write(bytes); break;
-            case object[] values:
-                foreach (object v in values)
-                {
-                    Write(writer, v);
-                }
-                break;
+            writer.Write((byte)value);
+            return;
+        }
+        if (value is int)
+        {
+            writer.Write((int)value);
+            return;
+        }
+        if (value is float)
+        {
+            writer.Write((float)value);
+            return;
+        }
+        string s = value as string;
+        if (s != null)
+        {
+            writer.Write(s);
+            return;
+        }
+        byte[] bytes = value as byte[];
+        if (bytes != null)
+        {
+            writer.Write(bytes);
+            return;
+        }
+        object[] values = value as object[];
+        if (values != null)
+        {
+            foreach (object v in values)
+            {
+                Write(writer, v);
+            }
         }
     }
 

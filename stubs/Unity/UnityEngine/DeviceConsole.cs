@@ -377,11 +377,13 @@ namespace UnityEngine
             {
                 return "(" + (e.InnerException ?? e).GetType().Name + ")";
             }
-            if (value is Object unityObject)
+            Object unityObject = value as Object;
+            if ((object)unityObject != null)
             {
                 return unityObject == null ? "null" : unityObject.name;
             }
-            if (value is ICollection collection)
+            ICollection collection = value as ICollection;
+            if (collection != null)
             {
                 return "[" + collection.Count + "]";
             }

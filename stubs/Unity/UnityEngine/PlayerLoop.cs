@@ -37,10 +37,16 @@ namespace UnityEngine
             for (int i = 0, n = coroutines.Count; i < n; i++)
             {
                 Coroutine c = coroutines[i];
-                if (!c.done && c.Ready()) c.Step();
+                if (!c.done && c.Ready())
+                {
+                    c.Step();
+                }
             }
             Each(false);
-            for (int i = 0; i < destroying.Count; i++) Object.DestroyNow(destroying[i]);
+            for (int i = 0; i < destroying.Count; i++)
+            {
+                Object.DestroyNow(destroying[i]);
+            }
             destroying.Clear();
             if (level >= 0)
             {
@@ -49,7 +55,10 @@ namespace UnityEngine
                 level = -1;
                 levelOp = null;
                 SceneManager.Load(index);
-                if (op != null) op.isDone = true;
+                if (op != null)
+                {
+                    op.isDone = true;
+                }
             }
             if (quit && !quitSent)
             {
@@ -70,7 +79,10 @@ namespace UnityEngine
             {
                 MonoBehaviour b = behaviours[i];
                 MethodInfo m = update ? b.update : b.lateUpdate;
-                if (m != null && b.live && b.started) b.Call(m, null);
+                if (m != null && b.live && b.started)
+                {
+                    b.Call(m, null);
+                }
             }
         }
 
@@ -78,13 +90,19 @@ namespace UnityEngine
         {
             Frame();
             DeviceConsole.Attach(input);
-            while (!quitSent) Frame();
+            while (!quitSent)
+            {
+                Frame();
+            }
         }
 
         public static void RunFor(float seconds)
         {
             double end = Time.Now + seconds;
-            while (Time.Now < end) Frame();
+            while (Time.Now < end)
+            {
+                Frame();
+            }
         }
 
         public static bool RunUntil(Func<bool> condition, float timeoutSeconds)
@@ -92,7 +110,10 @@ namespace UnityEngine
             double end = Time.Now + timeoutSeconds;
             while (!condition())
             {
-                if (Time.Now >= end) return false;
+                if (Time.Now >= end)
+                {
+                    return false;
+                }
                 Frame();
             }
             return true;
@@ -100,7 +121,13 @@ namespace UnityEngine
 
         static void DestroyAll()
         {
-            foreach (GameObject g in objects.ToArray()) if (g.m_Transform.m_Parent is null) Object.DestroyNow(g);
+            foreach (GameObject g in objects.ToArray())
+            {
+                if ((object)g.m_Transform.m_Parent == null)
+                {
+                    Object.DestroyNow(g);
+                }
+            }
         }
 
         public static void Reset()
@@ -125,7 +152,13 @@ namespace UnityEngine
 
         internal static void Broadcast(string message, object arg)
         {
-            for (int i = 0, n = behaviours.Count; i < n; i++) if (behaviours[i].live) behaviours[i].Send(message, arg);
+            for (int i = 0, n = behaviours.Count; i < n; i++)
+            {
+                if (behaviours[i].live)
+                {
+                    behaviours[i].Send(message, arg);
+                }
+            }
         }
     }
 }
