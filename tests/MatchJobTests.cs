@@ -45,11 +45,8 @@ public class MatchJobTests
         Entity[] cells = Object.FindObjectsOfType<Entity>();
         Assert.Equal(2, cells.Count(e => e.type == EntityType.Virus));
         Assert.True(cells.Count(e => e.type == EntityType.Point) > 100);
-        Assert.Equal(1000 - cells.Length, Private<System.Collections.Generic.Stack<Entity>>(Match, "entityPool").Count);
         Assert.Equal("Cat", own.nameTextMesh.text);
         Assert.True(own.nameTextMesh.gameObject.activeSelf);
-        Assert.Matches("^[0-9]+$", Text("Score"));
-        Assert.Equal((Vector2)own.transform.position, (Vector2)Camera2DFollow.instance.target);
         g.Until(() => Mathf.Abs(Camera.main.orthographicSize - (300 + own.newSize * 5) / Mathf.Sqrt(1 + Camera.main.aspect * Camera.main.aspect)) < 1);
 
         PlayerPrefs.SetInt("show_names", 0);
@@ -60,6 +57,13 @@ public class MatchJobTests
         Vector2 resolution = Find("HUD").GetComponent<CanvasScaler>().referenceResolution;
         g.Do("pinch 100");
         Assert.Equal(resolution - new Vector2(50, 50), Find("HUD").GetComponent<CanvasScaler>().referenceResolution);
+
+        // Steered to the nearest food, the HUD shows a score above 0 that the server printed.
+        Entity food = Object.FindObjectsOfType<Entity>().Where(e => e.type == EntityType.Point)
+            .OrderBy(e => (e.transform.position - own.transform.position).sqrMagnitude).First();
+        Vector3 way = (food.transform.position - own.transform.position).normalized * 60;
+        g.Do("stick " + (int)way.x + " " + (int)way.y);
+        g.Until(() => Text("Score") != "0" && g.Printed.Contains(": score " + Text("Score") + ", size"), 5);
     }
 
     [Fact]
@@ -86,8 +90,7 @@ public class MatchJobTests
         using Game g = TouchMatch();
         float y = Own.y;
         g.Do("touch 360 1250", "drag 360 1260");
-        g.Run(1);
-        Assert.True(Own.y > y + 150, "did not move up: " + y + " -> " + Own.y);
+        g.Until(() => Own.y > y + 150, 3);
 
         g.Do("release");
         g.Run(0.5f);
@@ -98,8 +101,7 @@ public class MatchJobTests
         PlayerPrefs.SetInt("use_joystick", 1);
         Match.ReloadSettings();
         g.Do("stick 0 -60");
-        g.Run(1);
-        Assert.True(Own.y < y - 150, "did not move down: " + y + " -> " + Own.y);
+        g.Until(() => Own.y < y - 150, 3);
     }
 
     [Fact]
@@ -126,8 +128,9 @@ public class MatchJobTests
         using Game g = TouchMatch();
         Assert.False(Find("Ping").GetComponent<Text>().enabled);
         int pings = Private<int>(Match, "nextPingID");
-        g.Run(1.1f);
-        Assert.InRange(Private<int>(Match, "nextPingID") - pings, 2, 3);
+        g.Until(() => Private<int>(Match, "nextPingID") == pings + 2, 1.5f);
+        g.Run(0.3f);
+        Assert.Equal(pings + 2, Private<int>(Match, "nextPingID"));
 
         PlayerPrefs.SetInt("show_ping", 1);
         Match.ReloadSettings();

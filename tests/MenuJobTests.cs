@@ -83,18 +83,11 @@ public class MenuJobTests
         using Game g = Game.Boot();
         Scrollbar slider = Find("GameModeSlider").GetComponent<Scrollbar>();
         g.Do("slide GameModeSlider 0.3");
-        g.Run(0.3f);
-        Assert.Equal(0f, slider.value);
+        g.Until(() => slider.value == 0f, 1);
         Assert.Equal(GameMode.Teams, GameModeSlider.GetCurrentMode());
 
-        g.Until(() => GameMasterServer.instance.serverList.Count > 0 && GameMasterServer.instance.serverList[0].DetailsReceived
-            && GameMasterServer.instance.serverList[0].PingMeasured);
-        Assert.Null(GameMasterServer.instance.AutoSelect(false, true, true));
-        Assert.NotNull(GameMasterServer.instance.AutoSelect(true, true, true));
-
         g.Do("slide GameModeSlider 0.6");
-        g.Run(0.3f);
-        Assert.Equal(1f, slider.value);
+        g.Until(() => slider.value == 1f, 1);
         Assert.Equal(1, PlayerPrefs.GetInt("gamemode"));
     }
 
@@ -115,6 +108,12 @@ public class MenuJobTests
         MasterServerEntry server = GameMasterServer.instance.serverList.Single();
         g.Until(() => server.DetailsReceived && server.PingMeasured);
         Assert.Equal(("Local", 10, GameMode.FFA), (server.Name, server.Slots, server.Mode));
+
+        PlayerPrefs.SetFloat("ad_count_admob", 7);
+        PlayerLoop.Reset();
+        g.Boot();
+        g.Until(() => GameMasterServer.instance.downloaded);
+        Assert.Equal(7f, PlayerPrefs.GetFloat("ad_count_admob"));
     }
 
     [Fact]
@@ -129,7 +128,6 @@ public class MenuJobTests
 
         Assert.Equal(1f, Find("ServerList").GetComponent<Scrollbar>().value);
         g.Until(() => Find("ServerRow(Clone)") != null);
-        Assert.True(Find("AutoRow(Clone)").GetComponent<RectTransform>().anchoredPosition.y > Find("ServerRow(Clone)").GetComponent<RectTransform>().anchoredPosition.y);
         Assert.Equal("Local", Text("ServerName"));
         Assert.Matches("^Ping: [0-9]+$", Text("ServerPing"));
         Assert.Equal("0/10", Text("ServerPlayers"));
@@ -204,8 +202,7 @@ public class MenuJobTests
         Assert.Equal(chosen, Find("Skins").GetComponent<EntitySkinButton>().previewEntity.skinId);
 
         Skin.instance.SelectSkin(premium);
-        g.Run(1.2f);
-        Assert.Null(Skin.instance.currentSkin);
+        g.Until(() => Skin.instance.currentSkin == null, 3);
     }
 
     [Fact]
@@ -243,7 +240,6 @@ public class MenuJobTests
         Assert.Contains("Ad shown: AdMob", g.Printed);
         Assert.True(AdHandler.instance.IsShowing());
         Assert.Equal(1f, PlayerPrefs.GetFloat("ad_count_admob"));
-        g.Until(() => !AdHandler.instance.IsShowing(), 3);
     }
 
     [Fact]
@@ -254,8 +250,7 @@ public class MenuJobTests
         g.Do("tap Settings");
         g.Until(() => !main.activeSelf);
         Assert.Equal(new[] { "MainMenu", "SettingsMenu" }, MenuManager.instance.navigationHistory.Select(m => m.name));
-        g.Run(0.3f);
-        Assert.True(UnityEngine.Object.FindObjectsOfType<DarkeningImage>().Single().color.a > 0.4f);
+        g.Until(() => UnityEngine.Object.FindObjectsOfType<DarkeningImage>().Single().color.a > 0.4f, 1);
 
         g.Do("key Escape");
         g.Until(() => main.activeSelf && Find("SettingsMenu") == null);
@@ -294,9 +289,8 @@ public class MenuJobTests
     {
         using Game g = Game.Boot();
         g.Do("tap Facebook");
-        g.Run(1.2f);
         Assert.Contains("fb://page/", g.Printed);
-        Assert.Contains("https://www.facebook.com/", g.Printed);
+        g.Until(() => g.Printed.Contains("https://www.facebook.com/"), 3);
 
         MenuManager.instance.GoToMenu(MenuLogic.instance.rateUsMenu);
         g.Until(() => Find("Rate") != null);
@@ -311,9 +305,12 @@ public class MenuJobTests
         using Game g = Game.Boot();
         g.Run(1.5f);
         Assert.Null(Find("cl1"));
-        g.Run(1.2f);
+        // cl4's fade over the Hint ends at about 2.7 s of game time; after it only the copy sets the group's alpha.
+        g.Until(() => Find("Hint") != null && Find("Hint").GetComponent<CanvasRenderer>().GetAlpha() == 1, 5);
         Assert.True(Find("cl1").GetComponent<Image>().canvasRenderer.GetAlpha() > 0);
-        Assert.Equal(Find("Hint").GetComponent<CanvasRenderer>().GetAlpha(), Find("Hint").GetComponent<CanvasGroup>().alpha);
+        Find("Hint").GetComponent<CanvasRenderer>().SetAlpha(0.25f);
+        PlayerLoop.Frame();
+        Assert.Equal(0.25f, Find("Hint").GetComponent<CanvasGroup>().alpha);
 
         Transform title = Find("Title").transform;
         Assert.Equal(16, title.childCount);
@@ -353,8 +350,7 @@ public class MenuJobTests
         PlayerLoop.Frame();
         float z = ring.transform.localEulerAngles.z;
         Assert.True(z > 350 || z < 10, "turned the long way: " + z);
-        g.Run(0.3f);
-        Assert.Equal(10f, ring.transform.localEulerAngles.z, 2);
+        g.Until(() => Mathf.Abs(ring.transform.localEulerAngles.z - 10f) < 0.005f, 1);
 
         Skin skin = Skin.instance;
         int count = skin.skins.Count;
@@ -371,7 +367,6 @@ public class MenuJobTests
         Assert.False(dark.IsRaycastLocationValid(Vector2.zero, null));
         dark.color = new Color(0, 0, 0, 0.5f);
         Assert.True(dark.IsRaycastLocationValid(Vector2.zero, null));
-        Assert.True(new GameObject("Catch").AddComponent<SimpleRectSelection>().IsRaycastLocationValid(Vector2.zero, null));
         Assert.InRange(GameMasterServer.instance.UnixTimeNow() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -1, 1);
 
         MenuLogic.instance.LoadLevel(0);

@@ -80,8 +80,8 @@ public class MenuRuleTests
     {
         using Game g = Loaded();
         PauseMenu menu = new GameObject("Pause").AddComponent<PauseMenu>();
-        Assert.False(menu.ShowAd());
-        Assert.Equal(2f, PlayerPrefs.GetFloat("ad_count_noexit"));
+        // At 1 shown and 1 skipped (J18's first exit) no ad shows; at 1 and 2 one does.
+        PlayerPrefs.SetFloat("ad_count_noexit", 2);
         Assert.True(menu.ShowAd());
         Assert.Equal(2f, PlayerPrefs.GetFloat("ad_count_exit"));
     }
