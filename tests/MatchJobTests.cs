@@ -9,12 +9,18 @@ public class MatchJobTests
 {
     static MultiplayerManagerEnhanced Match
     {
-        get { return MultiplayerManagerEnhanced.instance; }
+        get
+        {
+            return MultiplayerManagerEnhanced.instance;
+        }
     }
 
     static Vector3 Own
     {
-        get { return Match.ourPlayerEntities[0].transform.position; }
+        get
+        {
+            return Match.ourPlayerEntities[0].transform.position;
+        }
     }
 
     /// <summary>A match with the touch panel steering (not a first run, joystick off).</summary>

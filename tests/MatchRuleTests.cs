@@ -41,9 +41,15 @@ public class MatchRuleTests
             w.Write(400f);
         }
         w.Write(own.Length);
-        foreach (int id in own) w.Write(id);
+        foreach (int id in own)
+        {
+            w.Write(id);
+        }
         w.Write(eats.Length / 2);
-        foreach (int id in eats) w.Write(id);
+        foreach (int id in eats)
+        {
+            w.Write(id);
+        }
         w.Write(cells.Length);
         foreach (Cell c in cells)
         {
@@ -53,11 +59,20 @@ public class MatchRuleTests
             w.Write(c.Y);
             w.Write(40f);
             w.Write(new byte[] { 200, 100, 50 });
-            if ((c.Flags & 10) == 0) w.Write(0);
-            if ((c.Flags & 1) != 0) w.Write(c.Name);
+            if ((c.Flags & 10) == 0)
+            {
+                w.Write(0);
+            }
+            if ((c.Flags & 1) != 0)
+            {
+                w.Write(c.Name);
+            }
         }
         w.Write(kept.Length);
-        foreach (int id in kept) w.Write(id);
+        foreach (int id in kept)
+        {
+            w.Write(id);
+        }
         stream.Position = 0;
         Call(match, "ProcessServerUpdate", new BinaryReader(stream));
     }

@@ -45,7 +45,15 @@ public class MenuRuleTests
                 StreamReader request = new StreamReader(silent.AcceptTcpClient().GetStream());
                 string line;
                 while (!string.IsNullOrEmpty(line = request.ReadLine()))
-                    if (line.StartsWith("Host: ")) lock (hosts) hosts.Add(line.Substring(6));
+                {
+                    if (line.StartsWith("Host: "))
+                    {
+                        lock (hosts)
+                        {
+                            hosts.Add(line.Substring(6));
+                        }
+                    }
+                }
             }
         });
         GameMasterServer.retry = 0;

@@ -51,7 +51,10 @@ public sealed class Game : IDisposable
     {
         Xml = Path.Combine(dir, "masterserver.xml");
         string repo = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(repo, "stubs/Server/masterserver.xml"))) repo = Path.GetDirectoryName(repo);
+        while (!File.Exists(Path.Combine(repo, "stubs/Server/masterserver.xml")))
+        {
+            repo = Path.GetDirectoryName(repo);
+        }
         File.Copy(Path.Combine(repo, "stubs/Server/masterserver.xml"), Xml, true);
         string[] args = { "--udp", udpPort.ToString(), "--http", "0", "--xml", Xml };
         Server = new StandInServer(Concat(args, serverArgs));
@@ -62,7 +65,13 @@ public sealed class Game : IDisposable
 
     public string Printed
     {
-        get { lock (capture) return printed.ToString(); }
+        get
+        {
+            lock (capture)
+            {
+                return printed.ToString();
+            }
+        }
     }
 
     public void Run(float seconds)
@@ -98,7 +107,10 @@ public sealed class Game : IDisposable
 
     public static string TopMenu
     {
-        get { return MenuManager.instance.navigationHistory[MenuManager.instance.navigationHistory.Count - 1].name; }
+        get
+        {
+            return MenuManager.instance.navigationHistory[MenuManager.instance.navigationHistory.Count - 1].name;
+        }
     }
 
     /// <summary>Taps the first server row and waits until the match scene has loaded its pool.</summary>
@@ -153,6 +165,12 @@ public sealed class Game : IDisposable
     {
         PlayerLoop.Reset();
         Server.Dispose();
-        try { Directory.Delete(dir, true); } catch (IOException) { }
+        try
+        {
+            Directory.Delete(dir, true);
+        }
+        catch (IOException)
+        {
+        }
     }
 }
