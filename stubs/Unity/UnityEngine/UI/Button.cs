@@ -8,12 +8,12 @@ namespace UnityEngine.UI
     {
         public UnityEvent onClick = new UnityEvent();
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             Press();
         }
 
-        public virtual void OnSubmit(BaseEventData eventData)
+        public void OnSubmit(BaseEventData eventData)
         {
             Press();
         }

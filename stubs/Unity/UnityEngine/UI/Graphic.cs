@@ -11,7 +11,7 @@ namespace UnityEngine.UI
         private CanvasRenderer m_CanvasRenderer;
         private int m_Tween;
 
-        public virtual Color color
+        public Color color
         {
             get
             {

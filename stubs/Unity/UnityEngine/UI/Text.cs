@@ -5,7 +5,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected string m_Text = string.Empty;
 
-        public virtual string text
+        public string text
         {
             get
             {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Toggle: a new isOn fires onValueChanged; a click or submit flips it.
+// Stand-in for Unity's UnityEngine.UI.Toggle: a new isOn fires onValueChanged; a click flips it.
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -26,12 +26,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Flip();
-        }
-
-        private void Flip()
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (enabled && gameObject.activeInHierarchy)
             {
