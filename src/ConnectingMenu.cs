@@ -168,7 +168,7 @@ public class ConnectingMenu : MonoBehaviour {
             if (multiplayerManager != null)
             {
                 multiplayerManager.Disconnect();
-                DestroyImmediate(multiplayerManager);
+                DestroyImmediate(multiplayerManager.gameObject);
             }
         }
 
@@ -205,7 +205,7 @@ public class ConnectingMenu : MonoBehaviour {
         if (multiplayerManager != null)
         {
             multiplayerManager.Disconnect();
-            DestroyImmediate(multiplayerManager);
+            DestroyImmediate(multiplayerManager.gameObject);
         }
     }
 
@@ -223,7 +223,7 @@ public class ConnectingMenu : MonoBehaviour {
         if (multiplayerManager != null)
         {
             multiplayerManager.Disconnect();
-            DestroyImmediate(multiplayerManager);
+            DestroyImmediate(multiplayerManager.gameObject);
         }
     }
     

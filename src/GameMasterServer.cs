@@ -107,12 +107,13 @@ public class GameMasterServer : MonoBehaviour
         int random = UnityEngine.Random.Range(1, 10000000);
         Debug.Log("Downloading Master Server");
         float elapsed = 0;
-        while (elapsed < wwwTimeout && !masterserwerWWW.isDone)
+        while (elapsed < wwwTimeout && (!masterserwerWWW.isDone || string.IsNullOrEmpty(masterserwerWWW.text)))
         {
             elapsed += 0.1f;
             yield return new WaitForSeconds(0.1f);
         }
-        if(!masterserwerWWW.isDone)
+        // A failed request is done with no text; it is tried again like one that timed out.
+        if(!masterserwerWWW.isDone || string.IsNullOrEmpty(masterserwerWWW.text))
         {
             masterserwerWWW.Dispose();
             if (retry % 2 == 0)
@@ -305,14 +306,18 @@ public class GameMasterServer : MonoBehaviour
                         SendServerInfoRequest(server.IP);
                     }
                 }
-                for (int i = pingRequests.Count - 1; i >= 0; i--)
+                // Pongs are handled on the receive thread, so the list is locked.
+                lock (pingRequests)
                 {
-                    var request = pingRequests[i];
-
-                    // 5 Second timeout
-                    if (DateTime.Now - request.Time > TimeSpan.FromSeconds(5.0))
+                    for (int i = pingRequests.Count - 1; i >= 0; i--)
                     {
-                        pingRequests.RemoveAt(i);
+                        var request = pingRequests[i];
+
+                        // 5 Second timeout
+                        if (DateTime.Now - request.Time > TimeSpan.FromSeconds(5.0))
+                        {
+                            pingRequests.RemoveAt(i);
+                        }
                     }
                 }
             }
@@ -350,28 +355,34 @@ public class GameMasterServer : MonoBehaviour
         foreach (var server in serverList)
         {
             nextPingID++;
-            pingRequests.Add(new PingRequest
+            lock (pingRequests)
             {
-                ID = nextPingID,
-                Time = DateTime.Now,
-                Server = server
-            });
+                pingRequests.Add(new PingRequest
+                {
+                    ID = nextPingID,
+                    Time = DateTime.Now,
+                    Server = server
+                });
+            }
             SendPing(server.IP, nextPingID);
         }
     }
 
     private void ReceivePong(int id)
     {
-        for (int i = pingRequests.Count - 1; i >= 0; i--)
+        lock (pingRequests)
         {
-            var request = pingRequests[i];
-            if (request.ID == id)
+            for (int i = pingRequests.Count - 1; i >= 0; i--)
             {
-                float ping = (float)(DateTime.Now - request.Time).TotalSeconds;
-                pingRequests.RemoveAt(i);
+                var request = pingRequests[i];
+                if (request.ID == id)
+                {
+                    float ping = (float)(DateTime.Now - request.Time).TotalSeconds;
+                    pingRequests.RemoveAt(i);
 
-                request.Server.Ping = (int)(ping * 1000f);
-                request.Server.PingMeasured = true;
+                    request.Server.Ping = (int)(ping * 1000f);
+                    request.Server.PingMeasured = true;
+                }
             }
         }
     }

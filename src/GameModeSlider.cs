@@ -10,8 +10,8 @@ public class GameModeSlider : MonoBehaviour, IPointerUpHandler, IPointerDownHand
 
     // Use this for initialization
     void Start () {
-        scroll.value = 1f;
-        ChangeValue(1f);
+        scroll.value = PlayerPrefs.GetInt("gamemode", 1);
+        ChangeValue(scroll.value);
     }
 
     /// <summary>

@@ -45,8 +45,8 @@ public class MenuManager : MonoBehaviour {
             navigationHistory.RemoveAt(topMenuIndex);
             Animate(topMenu, AnimationDirection.Out);
             yield return new WaitForSeconds(waitTransistionTime);
-            // After removal, the new top sits at the old top index minus one.
-            var menuBeforeCurrent = navigationHistory[topMenuIndex - 1];
+            // The top after the wait, which another GoBack during it may have popped as well.
+            var menuBeforeCurrent = navigationHistory[navigationHistory.Count - 1];
             Animate(menuBeforeCurrent, AnimationDirection.In);
         }
     }

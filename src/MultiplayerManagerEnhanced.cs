@@ -301,10 +301,8 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
                 {
                     firstUpdate = false;
                     OnFirstUpdate();
-                    // Returning here leaves the rest of messagesCopy unprocessed and they are
-                    // never requeued, so any messages behind the first update in this frame are
-                    // dropped.
-                    return;
+                    // The messages behind the first update in this frame are still handled.
+                    continue;
                 }
                 else
                 {
@@ -368,13 +366,16 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
         #endregion
 
         // Ping requests with no pong after 5 seconds are discarded so the list stays bounded when
-        // packets are lost.
-        for (int i = pingRequests.Count - 1; i >= 0; i--)
+        // packets are lost. Pongs are handled on the receive thread, so the list is locked.
+        lock (pingRequests)
         {
-            PingRequest r = pingRequests[i];
-            if (DateTime.Now - r.time > TimeSpan.FromSeconds(5.0f))
+            for (int i = pingRequests.Count - 1; i >= 0; i--)
             {
-                pingRequests.RemoveAt(i);
+                PingRequest r = pingRequests[i];
+                if (DateTime.Now - r.time > TimeSpan.FromSeconds(5.0f))
+                {
+                    pingRequests.RemoveAt(i);
+                }
             }
         }
 
@@ -461,12 +462,15 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
         if (pingElapsed <= 0.0f)
         {
             pingElapsed = 0.5f;
-            SendPing(nextPingID);
-            pingRequests.Add(new PingRequest()
+            lock (pingRequests)
             {
-                id = nextPingID,
-                time = DateTime.Now,
-            });
+                SendPing(nextPingID);
+                pingRequests.Add(new PingRequest()
+                {
+                    id = nextPingID,
+                    time = DateTime.Now,
+                });
+            }
             nextPingID++;
         }
     }
@@ -569,18 +573,21 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
 
     void ReceivePong(int id)
     {
-        for (int i = pingRequests.Count - 1; i >= 0; i--)
+        lock (pingRequests)
         {
-            PingRequest request = pingRequests[i];
-            if (request.id == id)
+            for (int i = pingRequests.Count - 1; i >= 0; i--)
             {
-                // Round trip time in seconds, measured with the local wall clock on both ends.
-                float ping = (float)(DateTime.Now - request.time).TotalSeconds;
-                pingRequests.RemoveAt(i);
-
-                if (PingCounter.instance != null)
+                PingRequest request = pingRequests[i];
+                if (request.id == id)
                 {
-                    PingCounter.instance.SetPing(ping);
+                    // Round trip time in seconds, measured with the local wall clock on both ends.
+                    float ping = (float)(DateTime.Now - request.time).TotalSeconds;
+                    pingRequests.RemoveAt(i);
+
+                    if (PingCounter.instance != null)
+                    {
+                        PingCounter.instance.SetPing(ping);
+                    }
                 }
             }
         }
@@ -796,10 +803,11 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
         updateCode += 1;
 
         int tick = reader.ReadInt32();
+        int score = reader.ReadInt32();
+        float cameraSize = reader.ReadSingle();
 
-        // Score, camera size and the death flag are only read for a tick newer than the last one.
-        // An older or repeated tick does not read those fields, so the entity data that follows is
-        // read from the position where the server expects them to be skipped.
+        // Score, camera size and the death flag are only applied for a tick newer than the last
+        // one; an older or repeated tick still carries them, so they are always read.
         if (tick > lastTick)
         {
             if (isPlayerDead && wasClientDead == false)
@@ -809,7 +817,6 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
 
             wasClientDead = isPlayerDead;
 
-            int score = reader.ReadInt32();
             if (score > highscore)
             {
                 highscore = score;
@@ -821,8 +828,7 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
             }
 
             ScoreText.instance.GetComponent<Text>().text = score.ToString();
-            float size = reader.ReadSingle();
-            Camera2DFollow.instance.SetOrthoSize(size);
+            Camera2DFollow.instance.SetOrthoSize(cameraSize);
         }
 
         ourPlayerIds.Clear();
@@ -974,11 +980,10 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
                     entity.Die(null);
                 }
             }
-        }
 
-        // lastTick is assigned even when the tick is older, so one late packet lowers it and the
-        // next normal update counts as new again.
-        lastTick = tick;
+            // Only a newer tick moves lastTick, so a late packet never lowers it.
+            lastTick = tick;
+        }
     }
 
     private Vector3 pointPosition;

@@ -12,7 +12,7 @@ public class ScrollingBackground : MonoBehaviour
     {
         sprite = GetComponent<SpriteRenderer>();
         Vector2 size = new Vector2(sprite.bounds.size.x / transform.localScale.x, sprite.bounds.size.y / transform.localScale.y);
-        Vector3 spriteScale = new Vector3(100, 100, 1);
+        Vector3 spriteScale = new Vector3(1, 1, 1);
 
         if (gridX != 0)
         {

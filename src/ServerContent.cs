@@ -59,7 +59,7 @@ public class ServerContent : MonoBehaviour
                 AddEntryAuto();
                 var sortedServers = GameMasterServer.instance.serverList.Where(el=>el.DetailsReceived&&el.PingMeasured).ToList();
                 // Lower ping first; on equal ping, a full server sorts after the other.
-                sortedServers.Sort((a, b) => a.Ping < b.Ping ? -1 : a.Ping > b.Ping ? 1 : a.Players == a.Slots ? 1 : b.Players == b.Slots ? -1 : 0);
+                sortedServers.Sort((a, b) => a.Ping < b.Ping ? -1 : a.Ping > b.Ping ? 1 : (a.Players == a.Slots).CompareTo(b.Players == b.Slots));
                 for (int i = 0; i < sortedServers.Count; i++)
                 {
                     var serv = sortedServers[i];
@@ -102,7 +102,7 @@ public class ServerContent : MonoBehaviour
         obj.GetComponent<ServerMenuEntry>().serverInfo = entry;
         entries.Add(obj);
         // Adding a duplicate server key throws, so the list must contain no repeats.
-        entriesDict.Add(entry, gameObject);
+        entriesDict.Add(entry, obj);
         return obj;
     }
 

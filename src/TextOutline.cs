@@ -25,6 +25,8 @@ public class TextOutline : MonoBehaviour
             t.font = mainNumberTextMesh.font;
             t.fontSize = mainNumberTextMesh.fontSize;
             t.fontStyle = mainNumberTextMesh.fontStyle;
+            t.text = mainNumberTextMesh.text;
+            t.color = outlineColor;
 
             // Set after parenting, so each copy sits outlineSize local units from the label's
             // origin.

@@ -25,21 +25,15 @@ public class MatchRuleTests
         }
     }
 
-    /// <summary>
-    /// Feeds one ServerUpdate as the protocol lays it out; a tick at or below the last one carries no
-    /// score and camera size.
-    /// </summary>
+    /// <summary>Feeds one ServerUpdate as the protocol lays it out.</summary>
     static void Feed(MultiplayerManagerEnhanced match, int tick, int[] own, int[] eats, Cell[] cells, params int[] kept)
     {
         MemoryStream stream = new MemoryStream();
         BinaryWriter w = new BinaryWriter(stream);
         w.Write((byte)0);
         w.Write(tick);
-        if (tick > Private<int>(match, "lastTick"))
-        {
-            w.Write(0);
-            w.Write(400f);
-        }
+        w.Write(0);
+        w.Write(400f);
         w.Write(own.Length);
         foreach (int id in own)
         {

@@ -176,6 +176,7 @@ public class MenuJobTests
         Assert.Same(connecting.ErrorImage, connecting.LoadCircle.GetComponent<Image>().sprite);
         Assert.Equal(0f, connecting.LoadCircle.GetComponent<Animator>().speed);
         Assert.Contains("VersionError", g.Printed);
+        Assert.Null(Find("MatchManager(Clone)"));
         g.Do("tap Cancel");
         g.Until(() => TopMenu == "ServerMenu" && g.Printed.Split("GET /masterserver.xml").Length == 3, 6);
     }
@@ -322,6 +323,12 @@ public class MenuJobTests
         Transform title = Find("Title").transform;
         Assert.Equal(16, title.childCount);
         Assert.Equal("CELLS", title.GetChild(3).GetComponent<TextMesh>().text);
+        GameObject label = new GameObject("Label", typeof(TextMesh));
+        label.GetComponent<TextMesh>().text = "Score";
+        label.AddComponent<TextOutline>().outlineColor = Color.black;
+        PlayerLoop.Frame();
+        Assert.Equal("Score", label.transform.GetChild(7).GetComponent<TextMesh>().text);
+        Assert.Equal(Color.black, label.transform.GetChild(7).GetComponent<TextMesh>().color);
         Assert.True(Find("Background").transform.childCount > 1);
         Vector3 scale = Find("PulseSprite").transform.localScale;
         float alpha = Find("OutlineSprite").GetComponent<SpriteRenderer>().color.a;
