@@ -464,13 +464,13 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
             pingElapsed = 0.5f;
             lock (pingRequests)
             {
-                SendPing(nextPingID);
                 pingRequests.Add(new PingRequest()
                 {
                     id = nextPingID,
                     time = DateTime.Now,
                 });
             }
+            SendPing(nextPingID);
             nextPingID++;
         }
     }
