@@ -8,14 +8,14 @@ public class BuyPremiumButton : MonoBehaviour {
     public RectTransform paidSkinsContainer;
     public GameObject paidSkinsButton;
     public GameObject paidSkinsRestoreButton;
-    private float begginingY;
+    private float beginningY;
 
     private float checkElapsed;
 	// Use this for initialization
 	void Start () {
         // Saves the starting offset so the list can go back to it if premium is no longer
         // reported.
-        begginingY = paidSkinsContainer.anchoredPosition.y;
+        beginningY = paidSkinsContainer.anchoredPosition.y;
     }
 	
 	// Update is called once per frame
@@ -39,7 +39,7 @@ public class BuyPremiumButton : MonoBehaviour {
                 // Checks with OR, so if either button is hidden both are shown again.
                 if (!paidSkinsButton.activeSelf || !paidSkinsRestoreButton.activeSelf)
                 {
-                    paidSkinsContainer.anchoredPosition = new Vector2(paidSkinsContainer.anchoredPosition.x, begginingY);
+                    paidSkinsContainer.anchoredPosition = new Vector2(paidSkinsContainer.anchoredPosition.x, beginningY);
                     paidSkinsButton.SetActive(true);
                     paidSkinsRestoreButton.SetActive(true);
                 }

@@ -37,10 +37,10 @@ public class ElementLinks : MonoBehaviour {
                 buttonAttackRight.gameObject.SetActive(false);
                 joystickLeft.gameObject.SetActive(false);
                 joystickRight.gameObject.SetActive(true);
-                var joyachor = joystickRight.GetComponentInChildren<Button>();
+                var joystickAnchor = joystickRight.GetComponentInChildren<Button>();
                 // Refers to the button inside the active joystick, so later code moves the visible
                 // handle.
-                joystickScrollRect = joyachor.GetComponent<RectTransform>();
+                joystickScrollRect = joystickAnchor.GetComponent<RectTransform>();
             }
             else
             {
@@ -48,8 +48,8 @@ public class ElementLinks : MonoBehaviour {
                 buttonAttackRight.gameObject.SetActive(true);
                 joystickLeft.gameObject.SetActive(true);
                 joystickRight.gameObject.SetActive(false);
-                var joyachor = joystickLeft.GetComponentInChildren<Button>();
-                joystickScrollRect = joyachor.GetComponent<RectTransform>();
+                var joystickAnchor = joystickLeft.GetComponentInChildren<Button>();
+                joystickScrollRect = joystickAnchor.GetComponent<RectTransform>();
             }
         }
         else

@@ -19,25 +19,25 @@ public class EntityBackgroundSpawner : MonoBehaviour {
         List<Entity> virusList = new List<Entity>(viruses);
         for (int i = 0; i < viruses; i++) {
             Vector3 pos = Vector3.zero;
-            bool shouldRpeat = true;
+            bool shouldRepeat = true;
             int iter = 0;
-            while (shouldRpeat) {
+            while (shouldRepeat) {
                 iter++;
                 // Gives up after 50 tries when no spot is found 350 units clear of the other
                 // viruses. In that case the virus is skipped, so fewer than 20 may appear.
                 if (iter > 50) {
                     break;
                 }
-                shouldRpeat = false;
+                shouldRepeat = false;
                 pos = Camera.main.ViewportToWorldPoint(new Vector3(UnityEngine.Random.value, UnityEngine.Random.value, 0));
                 for (int j = 0; j < virusList.Count; j++) {
                     if ((virusList[j].transform.position - pos).magnitude < 350) {
-                        shouldRpeat = true;
+                        shouldRepeat = true;
                         break;
                     }
                 }
             }
-            if (shouldRpeat) {
+            if (shouldRepeat) {
                 // failed to spawn
                 continue;
             }

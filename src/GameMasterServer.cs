@@ -101,35 +101,35 @@ public class GameMasterServer : MonoBehaviour
         StartCoroutine(StartMasterServer(www));
     }
 
-    public IEnumerator StartMasterServer(WWW masterserwerWWW)
+    public IEnumerator StartMasterServer(WWW masterServerWWW)
     {
         var wwwTimeout = 5f;
         int random = UnityEngine.Random.Range(1, 10000000);
         Debug.Log("Downloading Master Server");
         float elapsed = 0;
-        while (elapsed < wwwTimeout && (!masterserwerWWW.isDone || string.IsNullOrEmpty(masterserwerWWW.text)))
+        while (elapsed < wwwTimeout && (!masterServerWWW.isDone || string.IsNullOrEmpty(masterServerWWW.text)))
         {
             elapsed += 0.1f;
             yield return new WaitForSeconds(0.1f);
         }
         // A failed request is done with no text; it is tried again like one that timed out.
-        if(!masterserwerWWW.isDone || string.IsNullOrEmpty(masterserwerWWW.text))
+        if(!masterServerWWW.isDone || string.IsNullOrEmpty(masterServerWWW.text))
         {
-            masterserwerWWW.Dispose();
+            masterServerWWW.Dispose();
             if (retry % 2 == 0)
             {
-                masterserwerWWW = new WWW("http://masterserver.example/masterserver.xml?nocache=" + UnityEngine.Random.Range(1, 10000000));
+                masterServerWWW = new WWW("http://masterserver.example/masterserver.xml?nocache=" + UnityEngine.Random.Range(1, 10000000));
             }
             else
             {
-                masterserwerWWW = new WWW("http://masterserver-backup.example/masterserver.xml?nocache=" + UnityEngine.Random.Range(1, 10000000));
+                masterServerWWW = new WWW("http://masterserver-backup.example/masterserver.xml?nocache=" + UnityEngine.Random.Range(1, 10000000));
             }
             retry++;
-            StartCoroutine(StartMasterServer(masterserwerWWW));
+            StartCoroutine(StartMasterServer(masterServerWWW));
             yield break;
         }
         {
-            string masterserverText = masterserwerWWW.text;
+            string masterserverText = masterServerWWW.text;
 
             Debug.LogFormat("Master Server Received: {0}", masterserverText);
 

@@ -62,17 +62,17 @@ public class Skin : MonoBehaviour
         for (int i = 0; i < text.Length; i++)
         {
             Texture2D texture2D = text[i];
-            bool skipo = false;
+            bool alreadyListed = false;
 
             for (int i2 = 0; i2 < skins.Count; i2++)
             {
                 if (skins[i2].texture == texture2D)
                 {
-                    skipo = true;
+                    alreadyListed = true;
                 }
             }
 
-            if (skipo == false)
+            if (alreadyListed == false)
                 skins.Add(new SkinData()
                 {
                     texture = texture2D,
