@@ -71,11 +71,11 @@ public class Camera2DFollow : MonoBehaviour
         if (MultiplayerManagerEnhanced.instance != null) { MultiplayerManagerEnhanced.instance.AfterCameraUpdate(); }
 
         //update orthosize with damping
-        float vel2 = 0;
+        float orthoSizeVelocity = 0;
         // The velocity starts at zero every frame, so no momentum carries between frames.
-        currentOrthoSize = Mathf.SmoothDamp(currentOrthoSize, targetOrthoSize, ref vel2, 0.05f);
-        float vel3 = 0;
-        currentZoomScale = Mathf.SmoothDamp(currentZoomScale, targetZoomScale, ref vel3, 0.05f);
+        currentOrthoSize = Mathf.SmoothDamp(currentOrthoSize, targetOrthoSize, ref orthoSizeVelocity, 0.05f);
+        float zoomScaleVelocity = 0;
+        currentZoomScale = Mathf.SmoothDamp(currentZoomScale, targetZoomScale, ref zoomScaleVelocity, 0.05f);
         float scale = currentOrthoSize * currentZoomScale;
 
 		camera.orthographicSize = GetOrthoSize(scale);

@@ -29,15 +29,15 @@ public class CloudAnim : MonoBehaviour
 		PlayerPrefs.SetInt("HideHint", 1);
 	}
 
-	public void Anim(float aTime, GameObject gj)
+	public void Anim(float aTime, GameObject target)
 	{
-		gj.SetActive(true);
-		UnityEngine.UI.Graphic[] gs = gj.GetComponentsInChildren<UnityEngine.UI.Graphic>();
-		foreach (var gg in gs)
+		target.SetActive(true);
+		UnityEngine.UI.Graphic[] graphics = target.GetComponentsInChildren<UnityEngine.UI.Graphic>();
+		foreach (var graphic in graphics)
 		{
 			// Reset to 0 so each graphic fades from invisible.
-			gg.canvasRenderer.SetAlpha(0f);
-			gg.CrossFadeAlpha(1f, aTime, false);
+			graphic.canvasRenderer.SetAlpha(0f);
+			graphic.CrossFadeAlpha(1f, aTime, false);
 		}
 	}
 

@@ -18,12 +18,12 @@ public class GameModeSlider : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     /// Saves only at the ends: 0 is Teams and 1 is FFA. Values in between during a drag are
     /// ignored.
     /// </summary>
-    public void ChangeValue(float a)
+    public void ChangeValue(float value)
     {
-        if (a == 0f || a == 1f)
+        if (value == 0f || value == 1f)
         {
             
-            PlayerPrefs.SetInt("gamemode", (int)a);
+            PlayerPrefs.SetInt("gamemode", (int)value);
         }
     }
 

@@ -93,12 +93,12 @@ public class MenuLogic : MonoBehaviour
 	  
 	}
 
-    public void LoadLevel(int l)
+    public void LoadLevel(int level)
     {
         // Frees memory before loading so the next scene does not overlap with unused assets.
         GC.Collect();
         Resources.UnloadUnusedAssets();
-        Application.LoadLevel(l);
+        Application.LoadLevel(level);
     }
 
     public void BackPress()

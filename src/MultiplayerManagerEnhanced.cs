@@ -917,8 +917,8 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
 
             Entity entity;
 
-            bool b2 = entityDictionary.TryGetValue(id, out entity);
-            if (!b2)
+            bool isKnown = entityDictionary.TryGetValue(id, out entity);
+            if (!isKnown)
             {
                 entity = GetEntityFromPool();
                 entity.id = id;
@@ -940,7 +940,7 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
             entity.skinId = skinId;
             entity.UpdateEntityDataEnhanced(new Vector2(x, y), size, tick);
 
-            if (!b2)
+            if (!isKnown)
             {
                 entity.AfterFirstDataUpdate();
             }

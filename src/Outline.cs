@@ -21,11 +21,11 @@ public class Outline : MonoBehaviour
         scaleElapsed += Time.deltaTime;
         // speedFactor is in degrees per second, so 150 gives a 2.4 s cycle between scaleMin and
         // scaleMax.
-        float number = (Mathf.Sin((scaleElapsed * speedFactor) * Mathf.Deg2Rad) + 1) / 2 * (scaleMax - scaleMin) + scaleMin;
-        transform.localScale = new Vector3(number, number, 1);
+        float scale = (Mathf.Sin((scaleElapsed * speedFactor) * Mathf.Deg2Rad) + 1) / 2 * (scaleMax - scaleMin) + scaleMin;
+        transform.localScale = new Vector3(scale, scale, 1);
         Color spriteColor = spriteRenderer.color;
         // Fully transparent at scaleMin, opaque at scaleMax.
-        spriteColor.a = Mathf.Lerp(0, 1, (number - scaleMin) / (scaleMax - scaleMin));
+        spriteColor.a = Mathf.Lerp(0, 1, (scale - scaleMin) / (scaleMax - scaleMin));
         spriteRenderer.color = spriteColor;
     }
 }

@@ -21,7 +21,7 @@ public class Pulse : MonoBehaviour
         scaleElapsed += Time.deltaTime;
         // Sine is shifted into 0..1, then stretched to scaleMin..scaleMax; with speedFactor 150
         // degrees per second it repeats every 2.4 s.
-        float number = (Mathf.Sin((scaleElapsed * speedFactor) * Mathf.Deg2Rad) + 1) / 2 * (scaleMax - scaleMin) + scaleMin;
-        transform.localScale = new Vector3(number, number, 1);
+        float scale = (Mathf.Sin((scaleElapsed * speedFactor) * Mathf.Deg2Rad) + 1) / 2 * (scaleMax - scaleMin) + scaleMin;
+        transform.localScale = new Vector3(scale, scale, 1);
     }
 }
