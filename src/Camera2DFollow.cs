@@ -62,9 +62,9 @@ public class Camera2DFollow : MonoBehaviour
         // toward x=10 the camera reaches x=2, then 3.6.
         var targetPos = Vector2.Lerp(transform.position, target, 0.2f);
         // Holds the camera's depth, because the Vector2 lerp drops z and it is restored below.
-        var y = transform.position.z;
+        var z = transform.position.z;
         transform.position = targetPos;
-        transform.position = new Vector3(transform.position.x, transform.position.y, y);
+        transform.position = new Vector3(transform.position.x, transform.position.y, z);
 
         // Since the transform is modified by the camera script, we need to ensure the networkView still gets updated after all
         // camera updates have been performed.

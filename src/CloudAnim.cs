@@ -15,7 +15,7 @@ public class CloudAnim : MonoBehaviour
         else
         {
                     this.gameObject.SetActive(true);
-                    StartCoroutine(Animator());
+                    StartCoroutine(Animate());
         }
     }
 
@@ -41,7 +41,7 @@ public class CloudAnim : MonoBehaviour
 		}
 	}
 
-	IEnumerator Animator()
+	IEnumerator Animate()
 	{
         if (PlayerPrefs.GetInt("HideHint") != 1)
         {

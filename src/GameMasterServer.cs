@@ -159,16 +159,16 @@ public class GameMasterServer : MonoBehaviour
         loaded = true;
         try
         {
-            foreach (var Percentage in root.AdsConfiguration)
+            foreach (var adSettings in root.AdsConfiguration)
             {
                 try
                 {
-                    AdMob = Percentage.AdMob;
-                    Amazon = Percentage.Amazon;
-                    Unity = Percentage.Unity;
-                    NoAds = Percentage.NoAds;
-                    ExitAdFrequency = Percentage.ExitAdFrequency;
-                    if (PlayerPrefs.GetFloat("timestamp", 0) < Percentage.TimeStamp)
+                    AdMob = adSettings.AdMob;
+                    Amazon = adSettings.Amazon;
+                    Unity = adSettings.Unity;
+                    NoAds = adSettings.NoAds;
+                    ExitAdFrequency = adSettings.ExitAdFrequency;
+                    if (PlayerPrefs.GetFloat("timestamp", 0) < adSettings.TimeStamp)
                     {
                         PlayerPrefs.SetFloat("ad_count_amazon", 0);
                         PlayerPrefs.SetFloat("ad_count_admob", 0);
@@ -177,12 +177,12 @@ public class GameMasterServer : MonoBehaviour
                         PlayerPrefs.SetFloat("ad_count_exit", 1);
                         PlayerPrefs.SetFloat("ad_count_noexit", 1);
                     }
-                    PlayerPrefs.SetFloat("timestamp", Percentage.TimeStamp);
+                    PlayerPrefs.SetFloat("timestamp", adSettings.TimeStamp);
                     PlayerPrefs.Save();
                     downloaded = true;
-                    if(Percentage.LatestVersion > MultiplayerManagerEnhanced.version && !VersionInfoShown)
+                    if(adSettings.LatestVersion > MultiplayerManagerEnhanced.version && !VersionInfoShown)
                     {
-                        Debug.LogFormat("New Version Available! ({0})", Percentage.LatestVersion);
+                        Debug.LogFormat("New Version Available! ({0})", adSettings.LatestVersion);
                         VersionInfoShown = true;
                         MenuManager.instance.GoToMenu(VersionUpdateMenu);
                     }
@@ -218,9 +218,9 @@ public class GameMasterServer : MonoBehaviour
                 }
             }
         }
-        catch(Exception Ex)
+        catch(Exception ex)
         {
-            Debug.LogException(Ex);
+            Debug.LogException(ex);
         }
     }
 

@@ -21,10 +21,10 @@ public class SkinEntry : MonoBehaviour
         entity = Instantiate(entityPrefab);
 
         //Randomise the card a bit
-        var transform = GetComponent<RectTransform>();
+        var rectTransform = GetComponent<RectTransform>();
         // The offset is picked once in Start and ranges up to randomness on each axis, in either
         // direction.
-        transform.anchoredPosition += new Vector2(Random.Range(-randomness.x, randomness.x), Random.Range(-randomness.y, randomness.y));
+        rectTransform.anchoredPosition += new Vector2(Random.Range(-randomness.x, randomness.x), Random.Range(-randomness.y, randomness.y));
     }
 
     // Update is called once per frame
