@@ -104,7 +104,6 @@ public class GameMasterServer : MonoBehaviour
     public IEnumerator StartMasterServer(WWW masterServerWWW)
     {
         var wwwTimeout = 5f;
-        int random = UnityEngine.Random.Range(1, 10000000);
         Debug.Log("Downloading Master Server");
         float elapsed = 0;
         while (elapsed < wwwTimeout && (!masterServerWWW.isDone || string.IsNullOrEmpty(masterServerWWW.text)))

@@ -395,8 +395,7 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
 
     Vector2 GetVirtualJoystickInputRaw()
     {
-        Vector3 pos = ElementLinks.instance.joystickScrollRect.localPosition;
-        return pos;
+        return ElementLinks.instance.joystickScrollRect.localPosition;
     }
 
 
@@ -440,7 +439,7 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
                 averagePosition += (Vector2)ourPlayerEntities[i].transform.position;
                 count += 1;
             }
-            averagePosition /= (float)count;
+            averagePosition /= count;
             // A target at exactly zero is taken to mean the camera has no target yet, so it jumps
             // straight to the players instead of gliding in from the origin.
             if ((Vector2)Camera2DFollow.instance.target == Vector2.zero)
@@ -566,7 +565,7 @@ public class MultiplayerManagerEnhanced : MonoBehaviour
         tickrate = reader.ReadSingle();
         serverDt = 1f / tickrate;
         // This value is read only to move the reader past it to the game mode byte.
-        int ips = reader.ReadInt32();
+        reader.ReadInt32();
         gameMode = (GameMode)reader.ReadByte();
         SendStartGameRequest();
     }

@@ -39,7 +39,7 @@ public class ScrollingBackground : MonoBehaviour
         {
             for (int x = 0, width = (int)Mathf.Round(sprite.bounds.size.x); x * size.x < width; x++)
             {
-                GameObject go = Instantiate(template) as GameObject;
+                GameObject go = Instantiate(template);
                 go.transform.position = transform.position - new Vector3(size.x * x, size.y * y);
                 go.transform.localScale = spriteScale;
                 go.transform.parent = transform;

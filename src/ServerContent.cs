@@ -93,7 +93,7 @@ public class ServerContent : MonoBehaviour
 
     public GameObject AddEntry(MasterServerEntry entry)
     {
-        GameObject obj = Instantiate(MenuEntry, new Vector2(0, 0), Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(MenuEntry, new Vector2(0, 0), Quaternion.identity);
         obj.transform.SetParent(transform);
         // Rows stack downward from the top: row n is centred at n*elementsize + elementsize/2 +
         // offset below it.
@@ -108,7 +108,7 @@ public class ServerContent : MonoBehaviour
 
     public GameObject AddEntryAuto()
     {
-        GameObject obj = Instantiate(AutoEntry, new Vector2(0, 0), Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(AutoEntry, new Vector2(0, 0), Quaternion.identity);
         obj.transform.SetParent(transform);
         obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -(entries.Count * elementsize) - elementsize / 2 - offset);
         obj.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);

@@ -32,8 +32,6 @@ public class TextOutline2 : MonoBehaviour
 
     void LateUpdate ()
     {
-        Vector3 dummyVector = Camera.main.WorldToScreenPoint(transform.position);
-
         outlineColor.a = textMesh.color.a * textMesh.color.a;
 
         for (int i = 0; i < directions; ++i)
@@ -53,7 +51,7 @@ public class TextOutline2 : MonoBehaviour
             otherTextMesh.lineSpacing = textMesh.lineSpacing;
             otherTextMesh.offsetZ = textMesh.offsetZ;
 
-            float angle = (Mathf.PI * 2.0f) * ((float)i / (float)directions);
+            float angle = (Mathf.PI * 2.0f) * ((float)i / directions);
             Vector3 vector = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0.0f);
             vector = vector.normalized;
             otherTextMesh.transform.localPosition = vector * pixelSize;
